@@ -1,0 +1,13 @@
+using UnityEngine;
+
+namespace Legacy
+{
+    /// <summary>
+    /// Empty component used only as a host for coroutines on temporary audio objects.
+    /// </summary>
+    public class AudioKiller : MonoBehaviour
+    {
+
+    }
+
+}

@@ -1,0 +1,24 @@
+using UnityEngine;
+
+namespace Legacy
+{
+    [CreateAssetMenu(menuName = "Sound Package")]
+    public class SoundPackage : ScriptableObject
+    {
+        public AudioClip[] sounds;
+        [Range(0.0f, 1.0f)]
+        public float volume = 1.0f;
+
+
+
+        /// <summary>
+        /// Throws if the array is empty; the upper bound of the int Range is exclusive.
+        /// </summary>
+        public AudioClip GetRandom()
+        {
+            return sounds[Random.Range(0, sounds.Length)];
+        }
+
+    }
+
+}

@@ -1,0 +1,19 @@
+namespace PELDETEC
+{
+    using UnityEngine;
+    using System;
+    using OA.Admin;
+
+    /// <summary>
+    /// Anything that can be selected, identified by a Guid.
+    /// </summary>
+    public interface ISelectable
+    {
+        Guid guid { get; }
+
+        void Select();
+        void Deselect();
+
+        void Focus();
+    }
+}

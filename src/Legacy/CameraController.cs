@@ -1,4 +1,5 @@
 using UnityEngine;
+using PELDETEC;
 
 namespace Legacy
 {
@@ -25,6 +26,19 @@ namespace Legacy
         {
             m_TargetPosition = transform.position;
             m_TargetRotation = transform.rotation;
+            GridEvents.CameraRotated += OnCameraRotated;
+        }
+
+        private void OnCameraRotated(object sender, RotationArgs args)
+        {
+            if (args.direction == RotationArgs.Direction.Left)
+            {
+                RotateLeft();
+            }
+            else
+            {
+                RotateRight();
+            }
         }
 
         // Update is called once per frame

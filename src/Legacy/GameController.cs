@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using PELDETEC.Essentials;
 
 namespace Legacy
 {
@@ -138,77 +139,9 @@ namespace Legacy
 
             // dirty fix? Wait for everything to initialize before making the thing swing
             if (m_Swing)
-                m_SwingAnchor = GenerateSwingAnchor(m_DraggedRoom).transform;
+                m_SwingAnchor = GameObjectTool.GenerateSwingAnchor(m_DraggedRoom, m_SwingSlowDown).transform;
 
             m_PressBuffer = false;
-        }
-
-        private GameObject GenerateSwingAnchor(GameObject root)
-        {
-            GameObject anchor = new GameObject("SwingAnchor");
-            anchor.transform.rotation = Quaternion.identity;
-            anchor.transform.localScale = Vector3.one;
-            Bounds bounds = GetMaxBounds(root);
-            // The pivot sits at the top centre of the combined bounds, so the room hangs and
-            // swings from above.
-            anchor.transform.position = bounds.center + new Vector3(0, bounds.extents.y, 0);
-
-            Transform[] childrens = new Transform[root.transform.childCount];
-            for (int i = 0; i < childrens.Length; i++)
-            {
-                childrens[i] = root.transform.GetChild(i);
-            }
-            anchor.transform.SetParent(root.transform);
-
-            anchor.transform.localRotation = Quaternion.identity;
-
-            for (int i = 0; i < childrens.Length; i++)
-            {
-                childrens[i].SetParent(anchor.transform);
-            }
-
-            // add anchor thing
-            SwingAnchor swingAnchor = anchor.AddComponent<SwingAnchor>();
-            swingAnchor.m_SwingDeacceleration = m_SwingSlowDown;
-
-            return anchor;
-        }
-
-        /// <summary>
-        /// Moves children back to the anchor's parent after zeroing its rotation, so they keep an
-        /// unrotated pose.
-        /// </summary>
-        private void DegenerateSwingAnchor(GameObject anchor)
-        {
-            anchor.transform.localRotation = Quaternion.identity;
-
-            Transform[] childrens = new Transform[anchor.transform.childCount];
-            for (int i = 0; i < childrens.Length; i++)
-            {
-                childrens[i] = anchor.transform.GetChild(i);
-            }
-
-            for (int i = 0; i < childrens.Length; i++)
-            {
-                childrens[i].SetParent(anchor.transform.parent);
-            }
-
-            Destroy(anchor);
-        }
-
-        /// <summary>
-        /// From: https://answers.unity.com/questions/709560/encapsulate-global-bounds-of-a-parent-with-children.html
-        /// </summary>
-        /// <param name="g"></param>
-        /// <returns></returns>
-        private Bounds GetMaxBounds(GameObject g)
-        {
-            Bounds b = new Bounds(g.transform.position, Vector3.zero);
-            foreach (Renderer r in g.GetComponentsInChildren<Renderer>())
-            {
-                b.Encapsulate(r.bounds);
-            }
-            return b;
         }
 
         /// <summary>
@@ -264,7 +197,7 @@ namespace Legacy
 
             if (m_DraggedRoom)
             {
-                Bounds bounds = GetMaxBounds(m_DraggedRoom);
+                Bounds bounds = m_DraggedRoom.GetMaxBounds();
                 Vector3 screen = Camera.main.WorldToScreenPoint(bounds.center);
 
                 // Screen space starts at the bottom while GUI space starts at the top, so y is
@@ -307,11 +240,11 @@ namespace Legacy
                 if (m_Swing)
                 {
                     if (!m_SwingAnchor)
-                        m_SwingAnchor = GenerateSwingAnchor(m_DraggedRoom).transform;
+                        m_SwingAnchor = GameObjectTool.GenerateSwingAnchor(m_DraggedRoom, m_SwingSlowDown).transform;
                 } else
                 {
                     if (m_SwingAnchor)
-                        DegenerateSwingAnchor(m_SwingAnchor.gameObject);
+                        GameObjectTool.DegenerateSwingAnchor(m_SwingAnchor.gameObject);
                 }
 
                 // Drop the bloody thing
@@ -435,15 +368,6 @@ namespace Legacy
             return room.m_Cost + (extra * m_CostPerFloor);
         }
 
-        /// <summary>
-        /// Hyperbolic tangent. It keeps the stretch values inside (-1, 1), so the squash stays
-        /// bounded.
-        /// </summary>
-        private float Tanh(float input)
-        {
-            return 1f - (2f / (Mathf.Exp(2f * (float)input) + 1f));
-        }
-
         private IEnumerator PlaceRoom(Vector3 placePosition, Vector3 hitPosition, Room roomComponent, GameObject draggedRoom, Transform swingAnchor, int draggedRotation)
         {
             // destroy cache, no longer needed
@@ -459,7 +383,7 @@ namespace Legacy
                 yield return null;
             }
 
-            DegenerateSwingAnchor(swingAnchor.gameObject);
+            GameObjectTool.DegenerateSwingAnchor(swingAnchor.gameObject);
 
             draggedRoom.transform.rotation = Quaternion.Euler(0, draggedRotation * 90, 0);
 
@@ -471,7 +395,7 @@ namespace Legacy
                     new Vector3(0, 1 + roomComponent.m_VoxelGrid.GetLength(1), 0);
 
             // Fall
-            GameObject fallAnchor = GenerateFallAnchor(draggedRoom);
+            GameObject fallAnchor = GameObjectTool.GenerateFallAnchor(draggedRoom);
             float speed = 0.4f;
             float stretch = 0.4f * 1f;
             float stretchAcc = 0;
@@ -497,8 +421,8 @@ namespace Legacy
 
                     stretchAcc += Time.deltaTime;
                     stretch += stretchAcc;
-                    stretch = Tanh(stretch);
-                    stretchAcc = Tanh(stretchAcc);
+                    stretch = MathExt.Tanh(stretch);
+                    stretchAcc = MathExt.Tanh(stretchAcc);
 
                     Vector3 s = fallAnchor.transform.localScale;
 
@@ -518,8 +442,8 @@ namespace Legacy
 
                     stretchAcc -= stretch * 0.4f;
                     stretch += stretchAcc;
-                    stretch = Tanh(stretch);
-                    stretchAcc = Tanh(stretchAcc);
+                    stretch = MathExt.Tanh(stretch);
+                    stretchAcc = MathExt.Tanh(stretchAcc);
 
                     Vector3 s = fallAnchor.transform.localScale;
 
@@ -546,7 +470,7 @@ namespace Legacy
             fallAnchor.transform.localScale = Vector3.one;
 
             // destroy fall anchor
-            DegenerateFallAnchor(fallAnchor);
+            GameObjectTool.DegenerateFallAnchor(fallAnchor);
 
             // fix undo dumb 2
             draggedRoom.transform.position = placePosition;
@@ -575,52 +499,6 @@ namespace Legacy
 
             // return because I'm a dodgy man *evil*
             m_DraggedRoom = draggedRoom;
-        }
-
-        private GameObject GenerateFallAnchor(GameObject root)
-        {
-            GameObject anchor = new GameObject("FallAnchor");
-            anchor.transform.rotation = Quaternion.identity;
-            anchor.transform.localScale = Vector3.one;
-            Bounds bounds = GetMaxBounds(root);
-            // Pivot at the bottom centre, so the squash and stretch scale about the room's base.
-            anchor.transform.position = bounds.center + new Vector3(0, -bounds.extents.y, 0);
-
-            Transform[] childrens = new Transform[root.transform.childCount];
-            for (int i = 0; i < childrens.Length; i++)
-            {
-                childrens[i] = root.transform.GetChild(i);
-            }
-            anchor.transform.SetParent(root.transform);
-
-            // dumb fix
-            anchor.transform.localPosition = new Vector3(anchor.transform.localPosition.x, 0, anchor.transform.localPosition.z);
-            anchor.transform.localRotation = Quaternion.identity;
-
-            for (int i = 0; i < childrens.Length; i++)
-            {
-                childrens[i].SetParent(anchor.transform);
-            }
-
-            return anchor;
-        }
-
-        private void DegenerateFallAnchor(GameObject anchor)
-        {
-            anchor.transform.localRotation = Quaternion.identity;
-
-            Transform[] childrens = new Transform[anchor.transform.childCount];
-            for (int i = 0; i < childrens.Length; i++)
-            {
-                childrens[i] = anchor.transform.GetChild(i);
-            }
-
-            for (int i = 0; i < childrens.Length; i++)
-            {
-                childrens[i].SetParent(anchor.transform.parent);
-            }
-
-            Destroy(anchor);
         }
 
         public void RepairRoom(Room room)

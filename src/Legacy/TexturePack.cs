@@ -2,7 +2,7 @@ namespace Legacy
 {
     using System;
     using UnityEngine;
-    using Northwind.Essentials;
+    using PELDETEC.Essentials;
 
     /// <summary>
     /// An asset mapping names to interface textures.

@@ -2,7 +2,6 @@ namespace PELDETEC
 {
     using UnityEngine;
     using System;
-    using OA.Admin;
 
     /// <summary>
     /// Anything that can be selected, identified by a Guid.

@@ -69,7 +69,7 @@ namespace PELDETEC
 
         public void OnLoad(string info)
         {
-
+            JsonUtility.FromJsonOverwrite(info, this);
         }
 
         #endregion
@@ -307,7 +307,7 @@ namespace PELDETEC
         }
 
         /// <summary>
-        /// Unlike DrawRequirements, only unmet MustGive effects are listed, plus the inhabitant
+        /// Unlike DrawRequirements, only unmet Must effects are listed, plus the inhabitant
         /// icon while the room is not full.
         /// </summary>
         public Texture[] GetIcons()
@@ -317,7 +317,7 @@ namespace PELDETEC
             for (int effect = 0; effect < m_Template.m_RecievedEffects.Length; effect++)
             {
                 if (m_FullfilledCache[effect] == true) continue;
-                if (m_Template.m_RecievedEffects[effect].m_RequirementState == TileRequirement.RequirementState.MustGive)
+                if (m_Template.m_RecievedEffects[effect].m_RequirementState == EffectReciever.RequirementState.Must)
                     recievedIcons.Add(m_Template.m_RecievedEffects[effect].m_Effect.m_Icon);
             }
 

@@ -376,7 +376,7 @@ namespace PELDETEC
                 {
                     for (int z = 0; z < room.m_VoxelGrid.GetLength(2); z++)
                     {
-                        if (room.m_VoxelGrid[x, y, z].m_Type != VoxelType.Empty)
+                        if (room.m_VoxelGrid[x, y, z].m_Type != RoomVoxel.VoxelType.Empty)
                         {
                             Vector3Int rotatedOffset = (rotation * new Vector3(x, y, z)).RoundToInt();
                             Vector3Int finalPosition = position + rotatedOffset;
@@ -580,6 +580,7 @@ namespace PELDETEC
 
             m_RegisteredRooms.Remove(room);
             Destroy(room.gameObject);
+            OnRoomDemolished(this, new RoomPlacedArgs(room));
         }
         #endregion
     }

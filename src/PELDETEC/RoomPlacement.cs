@@ -1,6 +1,8 @@
+using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using PELDETEC.Essentials;
 
 namespace PELDETEC
 {

@@ -52,8 +52,8 @@ namespace PELDETEC
 
                 GridEvents.MonthChanged.Invoke(this, new DateArgs(m_Day, m_Month, m_Year));
 
-                // Months roll over at 11, so month 11 is never reached and years have 11 months.
-                if (m_Month >= 11)
+                // Months are numbered 0 to 11, so the year rolls over at 12.
+                if (m_Month >= 12)
                 {
                     m_Year += 1;
                     m_Month = 0;

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace Legacy
+namespace PELDETEC.Essentials
 {
     /// <summary>
     /// Empty component used only as a host for coroutines on temporary audio objects.

@@ -1,13 +1,13 @@
 using UnityEngine;
 
-namespace Legacy
+namespace PELDETEC.Essentials
 {
     [CreateAssetMenu(menuName = "Sound Package")]
     public class SoundPackage : ScriptableObject
     {
         public AudioClip[] sounds;
         [Range(0.0f, 1.0f)]
-        public float volume = 1.0f;
+        public float m_Volume = 1.0f;
 
 
 

@@ -1,4 +1,4 @@
-namespace Legacy
+namespace PELDETEC.Essentials
 {
     using UnityEngine;
     

@@ -69,7 +69,7 @@ namespace PELDETEC.History
 
             MAIN.m_Entries[0] = entry;
 
-            GridEvents.HistoryEntryAdded.Invoke(MAIN, new HistoryEntryArgs(entry));
+            GridEvents.HistoryEntryAdded?.Invoke(MAIN, new HistoryEntryArgs(entry));
         }
     }
 }

@@ -3,6 +3,7 @@ namespace PELDETEC.Saving
     using System;
     using System.Collections.Generic;
     using System.IO;
+    using System.Linq;
     using UnityEngine;
     using UnityEngine.UI;
   
@@ -23,17 +24,35 @@ namespace PELDETEC.Saving
             {
                 ISavable savable = everything[i] as ISavable;
                 if (savable != null)
-                    package += savable.OnSave() + "\n";
+                    package += savable.guid + " " + savable.OnSave() + "\n";
             }
 
             //Path
             string path = Application.persistentDataPath;
             path = Path.Combine(path, "Saves/" + name + ".txt");
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllText(path, package);
         }
 
         public static void Load(string name)
         {
             m_CollectedObjects.Clear();
+            foreach (UnityEngine.Object obj in UnityEngine.Object.FindObjectsOfType<UnityEngine.Object>())
+            {
+                ISavable savable = obj as ISavable;
+                if (savable != null)
+                    m_CollectedObjects[savable.guid] = savable;
+            }
+
+            // Each line is the guid, a space, then the JSON; lower prio loads first.
+            string path = Path.Combine(Application.persistentDataPath, "Saves/" + name + ".txt");
+            var entries = File.ReadAllLines(path)
+                .Select(line => line.Split(new[] { ' ' }, 2))
+                .Where(parts => m_CollectedObjects.ContainsKey(Guid.Parse(parts[0])))
+                .Select(parts => new { savable = (ISavable)m_CollectedObjects[Guid.Parse(parts[0])], json = parts[1] })
+                .OrderBy(entry => entry.savable.prio);
+            foreach (var entry in entries)
+                entry.savable.OnLoad(entry.json);
 
             m_CollectedObjects.Clear();
         }

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace PELDETEC
+{
+    [CreateAssetMenu]
+    public class InhabitantType : ScriptableObject
+    {
+        public Texture m_Icon;
+        public Color m_Color;
+    }
+}

@@ -554,9 +554,9 @@ namespace PELDETEC
                     {
                         if (m_RoomArray[x, y, z] == room)
                         {
-                            // Any occupied cell directly above one of the room's cells blocks
+                            // Another room directly above one of the room's cells blocks
                             // demolition.
-                            if (m_RoomArray.IsInBounds(new Vector3Int(x, y + 1, z)) && m_RoomArray[x, y + 1, z] != null)
+                            if (m_RoomArray.IsInBounds(new Vector3Int(x, y + 1, z)) && m_RoomArray[x, y + 1, z] != null && m_RoomArray[x, y + 1, z] != room)
                             {
                                 above = true;
                             }

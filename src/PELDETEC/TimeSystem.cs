@@ -58,7 +58,7 @@ namespace PELDETEC
                     m_Year += 1;
                     m_Month = 0;
 
-                    GridEvents.YearChanged.Invoke(this, new DateArgs(m_Day, m_Month, m_Year));
+                    GridEvents.YearChanged?.Invoke(this, new DateArgs(m_Day, m_Month, m_Year));
                 }
             }
             // The day comes from the fraction of the month that has passed. For example, a 30-day

@@ -517,7 +517,7 @@ namespace Legacy
         }
 
         /// <summary>
-        /// Converts the panel's world corners to screen pixels through the main camera, then tests
+        /// The UI is a screen-space overlay, so the panel's world corners are screen pixels; tests
         /// the mouse against corners 0 and 2.
         /// </summary>
         private static bool InsideUIRect(Vector2 pos, RectTransform transform)
@@ -526,10 +526,10 @@ namespace Legacy
             transform.GetWorldCorners(uiCorners);
 
             Rect uiRect = new Rect(
-                Camera.main.WorldToScreenPoint(uiCorners[0]).x,
-                Camera.main.WorldToScreenPoint(uiCorners[0]).y,
-                Camera.main.WorldToScreenPoint(uiCorners[2]).x - Camera.main.WorldToScreenPoint(uiCorners[0]).x,
-                Camera.main.WorldToScreenPoint(uiCorners[2]).y - Camera.main.WorldToScreenPoint(uiCorners[0]).y
+                uiCorners[0].x,
+                uiCorners[0].y,
+                uiCorners[2].x - uiCorners[0].x,
+                uiCorners[2].y - uiCorners[0].y
             );
 
             return uiRect.Contains(pos);

@@ -6,14 +6,11 @@ namespace UnityEngine
 
     public class AudioClip : Object
     {
-        public int samples { get; private set; }
-        public int channels { get; private set; }
-        public int frequency { get; private set; }
-        public float length { get { return frequency == 0 ? 0f : (float)samples / frequency; } }
+        public float length { get; private set; }
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
-            return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
+            return new AudioClip { name = name, length = (float)lengthSamples / frequency };
         }
     }
 
@@ -26,12 +23,9 @@ namespace UnityEngine
         public bool playOnAwake = true;
         public bool bypassReverbZones;
         public AudioRolloffMode rolloffMode;
-        public bool isPlaying { get; private set; }
 
         public void SetCustomCurve(AudioSourceCurveType type, AnimationCurve curve) { }
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
-        public void Pause() { isPlaying = false; }
-        public void UnPause() { isPlaying = clip != null; }
+        public void Play() { }
+        public void UnPause() { }
     }
 }

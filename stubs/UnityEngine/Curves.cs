@@ -27,18 +27,6 @@ namespace UnityEngine
         private GradientAlphaKey[] m_AlphaKeys =
             { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) };
 
-        public GradientColorKey[] colorKeys
-        {
-            get => (GradientColorKey[])m_ColorKeys.Clone();
-            set => SetKeys(value, m_AlphaKeys);
-        }
-
-        public GradientAlphaKey[] alphaKeys
-        {
-            get => (GradientAlphaKey[])m_AlphaKeys.Clone();
-            set => SetKeys(m_ColorKeys, value);
-        }
-
         public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys)
         {
             m_ColorKeys = (GradientColorKey[])colorKeys.Clone();
@@ -123,8 +111,6 @@ namespace UnityEngine
             m_Keys.Insert(i, key);
             return i;
         }
-
-        public int AddKey(float time, float value) => AddKey(new Keyframe(time, value));
 
         // Unity follows the key tangents; the stand-in interpolates linearly between keys,
         // holding the first and last values beyond the ends.

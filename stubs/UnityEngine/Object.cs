@@ -109,8 +109,6 @@ namespace UnityEngine
                 (!(o is GameObject g) || g.activeInHierarchy)).ToArray();
         }
 
-        public static T FindObjectOfType<T>() where T : Object { return FindObjectsOfType<T>().FirstOrDefault(); }
-
         public static T Instantiate<T>(T original) where T : Object { return Instantiate(original, null, false, default(Vector3), default(Quaternion)); }
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object

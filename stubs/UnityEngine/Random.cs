@@ -1,11 +1,9 @@
-// Stand-in for the Unity engine: Random, on a seeded System.Random.
+// Stand-in for the Unity engine: Random, on System.Random.
 namespace UnityEngine
 {
     public static class Random
     {
         private static System.Random s_Random = new System.Random();
-
-        public static void InitState(int seed) => s_Random = new System.Random(seed);
 
         // 0..1 inclusive in Unity; here 0 inclusive to 1 exclusive.
         public static float value => (float)s_Random.NextDouble();

@@ -11,8 +11,6 @@ namespace UnityEngine.Events
         List<UnityAction> m_Calls = new List<UnityAction>();
 
         public void AddListener(UnityAction call) { m_Calls.Add(call); }
-        public void RemoveListener(UnityAction call) { m_Calls.Remove(call); }
-        public void RemoveAllListeners() { m_Calls.Clear(); }
         public void Invoke() { foreach (UnityAction call in m_Calls.ToArray()) call(); }
 
         /// <summary>A copy whose listeners on cloned objects call the clones.</summary>
@@ -52,12 +50,9 @@ namespace UnityEngine.UI
 
     public struct ColorBlock
     {
-        public Color normalColor, highlightedColor, pressedColor, disabledColor;
+        public Color normalColor, highlightedColor;
 
-        public static ColorBlock defaultColorBlock
-        {
-            get { return new ColorBlock { normalColor = Color.white, highlightedColor = Color.white, pressedColor = Color.gray, disabledColor = Color.gray }; }
-        }
+        public static ColorBlock defaultColorBlock { get { return new ColorBlock { normalColor = Color.white, highlightedColor = Color.white }; } }
     }
 
     [RequireComponent(typeof(RectTransform))]

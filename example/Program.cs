@@ -16,8 +16,9 @@ namespace Example
 
         public static void Main(string[] args)
         {
-            Scenes.Register();
-            SceneManager.LoadScene(args.Length > 0 ? int.Parse(args[0]) : 0);
+            int scene = args.Length > 0 ? int.Parse(args[0]) : 0;
+            Scenes.Register(scene);
+            SceneManager.LoadScene(scene);
             string line;
             while ((line = Console.ReadLine()) != null)
             {

@@ -1,7 +1,8 @@
 // The scenes the Unity project held, built in code: scene 0 is the game (PELDETEC), scene 1 the
-// legacy game (Legacy). Each builder makes the scene under one inactive root, sets every field,
-// then activates the root, so Awake sees the fields as in a loaded scene. Prefabs sit under a
-// separate holder that stays inactive, so they never run. Art is blank.
+// legacy game (Legacy), whose canvas is Screen Space - Camera. Each builder makes the scene under
+// one inactive root, sets every field, then activates the root, so Awake sees the fields as in a
+// loaded scene. Prefabs sit under a separate holder that stays inactive, so they never run. Art
+// is blank.
 using System.Collections.Generic;
 using PELDETEC;
 using PELDETEC.Essentials;
@@ -20,9 +21,13 @@ namespace Example
         static Texture2D s_Blank;
         static Material s_Material;
 
-        public static void Register()
+        /// <summary>
+        /// Playing the legacy game (first 1), it is scene 0 too: its game over restarts it with
+        /// LoadScene(0), its own project's first scene.
+        /// </summary>
+        public static void Register(int first = 0)
         {
-            SceneManager.RegisterScene(0, BuildGame);
+            SceneManager.RegisterScene(0, first == 1 ? BuildLegacy : BuildGame);
             SceneManager.RegisterScene(1, BuildLegacy);
         }
 
@@ -298,6 +303,8 @@ namespace Example
             controller.m_CrashSounds = Sounds("Crash Sounds");
             controller.m_MoneyClip = AudioClip.Create("blank", 4410, 1, 44100, false);
             controller.m_Canvas = canvas.GetComponent<Canvas>();
+            controller.m_Canvas.renderMode = RenderMode.ScreenSpaceCamera;
+            controller.m_Canvas.worldCamera = rig.GetComponentsInChildren<Camera>(true)[0];
             GameObject message = Ui("Message", prefabs, Vector2.zero, new Vector2(200, 30));
             message.AddComponent<Text>();
             message.AddComponent<Legacy.FlyMessage>().m_Speed = 40;

@@ -57,6 +57,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void DropNeedsTheLabelledPrice()
+        {
+            controller.m_Money = 20;
+            Play("button Build Dorm", "point 1.5 1 3.5", "wait 30");
+            Assert.Contains(GUI.drawnLabels, l => l.text == "-21€");
+
+            Play("click 0", "wait 60");
+            Assert.Empty(grid.m_RegisteredRooms);
+            Assert.Equal(20, controller.m_Money);
+            Assert.Equal("Too Expensive!", TextOf("Message(Clone)"));
+        }
+
+        [Fact]
         public void ClickOpensDetailsAndRepairCharges()
         {
             Room room = Drop("Dorm", "0.5 1 0.5");
@@ -77,6 +90,10 @@ namespace Game.Tests
             Play("button Detail Repair");
             Assert.Equal(79 - 12, controller.m_Money);
             Assert.Equal(100, room.m_Quality);
+            Assert.True(GameObject.Find("DetailView"));
+
+            Play("point 2.5 1 2.5", "click 0", "wait 1");
+            Assert.Null(GameObject.Find("DetailView"));
         }
 
         [Fact]
@@ -130,8 +147,8 @@ namespace Game.Tests
 
             controller.m_Money = -10;
             Play("wait 1");
-            Assert.Null(GameObject.Find("GameController"));
-            Assert.NotNull(GameObject.Find("MoneySystem"));
+            Assert.False(controller);
+            Assert.Equal(100, Find<GameController>("GameController").m_Money);
         }
 
         [Fact]

@@ -23,7 +23,7 @@ namespace Game.Tests
             foreach (FieldInfo field in typeof(GridEvents).GetFields(BindingFlags.Public | BindingFlags.Static)) field.SetValue(null, null);
             ((IList)typeof(Effects).GetField("m_Effects", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
             Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", Path.Combine(Path.GetTempPath(), "game-tests"));
-            Scenes.Register();
+            Scenes.Register(scene);
             SceneManager.LoadScene(scene);
         }
 

@@ -362,7 +362,7 @@ namespace Legacy
             int extra = 0;
             for (int i = 0; i < room.m_VoxelGrid.GetLength(1); i++)
             {
-                extra += (Mathf.FloorToInt(hitPosition.y) + i);
+                extra += (Mathf.RoundToInt(hitPosition.y) + i);
             }
 
             return room.m_Cost + (extra * m_CostPerFloor);
@@ -517,7 +517,7 @@ namespace Legacy
         }
 
         /// <summary>
-        /// The UI is a screen-space overlay, so the panel's world corners are screen pixels; tests
+        /// Converts the panel's world corners to screen pixels through the main camera, then tests
         /// the mouse against corners 0 and 2.
         /// </summary>
         private static bool InsideUIRect(Vector2 pos, RectTransform transform)
@@ -526,10 +526,10 @@ namespace Legacy
             transform.GetWorldCorners(uiCorners);
 
             Rect uiRect = new Rect(
-                uiCorners[0].x,
-                uiCorners[0].y,
-                uiCorners[2].x - uiCorners[0].x,
-                uiCorners[2].y - uiCorners[0].y
+                Camera.main.WorldToScreenPoint(uiCorners[0]).x,
+                Camera.main.WorldToScreenPoint(uiCorners[0]).y,
+                Camera.main.WorldToScreenPoint(uiCorners[2]).x - Camera.main.WorldToScreenPoint(uiCorners[0]).x,
+                Camera.main.WorldToScreenPoint(uiCorners[2]).y - Camera.main.WorldToScreenPoint(uiCorners[0]).y
             );
 
             return uiRect.Contains(pos);

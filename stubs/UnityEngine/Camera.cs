@@ -31,5 +31,13 @@ namespace UnityEngine
             float y = local.y / (local.z * TanHalf);
             return new Vector3((x + 1f) * 0.5f * Screen.width, (y + 1f) * 0.5f * Screen.height, local.z);
         }
+
+        /// <summary>The world point at depth z in front of the camera that shows at pixel x, y.</summary>
+        public Vector3 ScreenToWorldPoint(Vector3 position)
+        {
+            float x = (position.x / Screen.width * 2f - 1f) * TanHalf * aspect;
+            float y = (position.y / Screen.height * 2f - 1f) * TanHalf;
+            return transform.position + transform.rotation * new Vector3(x * position.z, y * position.z, position.z);
+        }
     }
 }

@@ -53,7 +53,7 @@ namespace UnityEngine
             Button button = MonoBehaviour.s_Behaviours.OfType<Button>().LastOrDefault(b =>
             {
                 if (!b.isActiveAndEnabled || !b.interactable) return false;
-                ((RectTransform)b.transform).GetWorldCorners(corners);
+                ((RectTransform)b.transform).GetPixelCorners(corners);
                 Vector3 mouse = Input.mousePosition;
                 return mouse.x >= corners[0].x && mouse.x < corners[2].x && mouse.y >= corners[0].y && mouse.y < corners[2].y;
             });

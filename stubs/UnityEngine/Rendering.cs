@@ -204,5 +204,12 @@ namespace UnityEngine
         public static void DrawTexture(Rect position, Texture image) { drawnTextures.Add((position, image)); }
     }
 
-    public class Canvas : Behaviour { }
+    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera }
+
+    public class Canvas : Behaviour
+    {
+        public RenderMode renderMode = RenderMode.ScreenSpaceOverlay;
+        public Camera worldCamera;
+        public float planeDistance = 100f;
+    }
 }

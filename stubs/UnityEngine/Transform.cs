@@ -87,8 +87,9 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// UI is a screen-space overlay, so world positions are screen pixels. There are no anchors:
-    /// the anchored position is the local position.
+    /// UI positions are screen pixels, as on a screen-space overlay canvas (GetWorldCorners places
+    /// them in the world under a Screen Space - Camera canvas). There are no anchors: the anchored
+    /// position is the local position.
     /// </summary>
     public class RectTransform : Transform
     {
@@ -108,8 +109,22 @@ namespace UnityEngine
 
         public Rect rect { get { return new Rect(-m_Pivot.x * m_SizeDelta.x, -m_Pivot.y * m_SizeDelta.y, m_SizeDelta.x, m_SizeDelta.y); } }
 
-        /// <summary>Bottom left, top left, top right, bottom right.</summary>
+        /// <summary>
+        /// Bottom left, top left, top right, bottom right. Under a Screen Space - Camera canvas each
+        /// pixel corner is placed by the canvas camera at its plane distance.
+        /// </summary>
         public void GetWorldCorners(Vector3[] corners)
+        {
+            GetPixelCorners(corners);
+            Canvas canvas = null;
+            for (Transform t = this; t != null && canvas == null; t = t.parent) canvas = t.GetComponent<Canvas>();
+            if (canvas == null || canvas.renderMode != RenderMode.ScreenSpaceCamera || canvas.worldCamera == null) return;
+            for (int i = 0; i < 4; i++)
+                corners[i] = canvas.worldCamera.ScreenToWorldPoint(new Vector3(corners[i].x, corners[i].y, canvas.planeDistance));
+        }
+
+        /// <summary>The corners in screen pixels, which the button hit test compares.</summary>
+        internal void GetPixelCorners(Vector3[] corners)
         {
             Rect r = rect;
             corners[0] = TransformPoint(new Vector3(r.xMin, r.yMin, 0));

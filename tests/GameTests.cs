@@ -50,7 +50,8 @@ namespace Game.Tests
         public void PlacingPreviewsRotatesCancelsAndChargesCostPlusFloorFee()
         {
             Pick("Generator", 0.5f, 0.5f);
-            Assert.Contains(Graphics.drawn, d => d.material == Grid.m_PlacementMaterial && d.mesh.vertices.Length == 8);
+            var preview = Assert.Single(Graphics.drawn, d => d.material == Grid.m_PlacementMaterial);
+            Assert.Equal(new[] { 1f, 4f }, preview.mesh.vertices.Select(v => v.y).Distinct());
             Play("key A");
             Assert.Equal(1, Field(RoomPlacement.MAIN, "m_DraggedRotation"));
             Play("click 1", "wait 2");
@@ -252,23 +253,32 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void LoadBringsBackTheSavedRoomAndHistory()
+        public void LoadBringsBackTheSavedRoomsAndHistory()
         {
             Room room = Place("Apartment", 0.5f, 0.5f);
             SetField(room, "m_Quality", 70f);
             SetField(room, "m_Inhabitants", 1);
             HistoryEntry saved = new HistoryEntry("saved", "");
-            SaveController.Save("slot");
+            SaveController.Save("a");
 
             SetField(room, "m_Quality", 10f);
             SetField(room, "m_Inhabitants", 0);
             new HistoryEntry("later", "");
-            SaveController.Load("slot");
+            Room later = Place("Generator", 3.5f, 3.5f);
+            SaveController.Save("b");
+            SaveController.Load("a");
 
             Assert.Equal(70f, Quality(room));
             Assert.Equal(1, Field(room, "m_Inhabitants"));
             Assert.Equal(saved, ((HistoryEntry[])Field(HistoryController.MAIN, "m_Entries"))[0]);
-            Assert.Contains(room, Grid.GetRooms());
+            Assert.Equal(new[] { Grid.BasicRoom(), room }, Grid.GetRooms());
+
+            Grid.DemolishRoom(room);
+            Play("wait 1");
+            SaveController.Load("b");
+            Assert.Equal(new[] { Grid.BasicRoom(), later }, Grid.GetRooms());
+            Play("wait 150");
+            Assert.Equal(later.GetIncome(), MoneySystem.MAIN.m_Balance);
         }
 
         [Fact]

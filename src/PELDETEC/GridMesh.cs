@@ -49,7 +49,7 @@ namespace PELDETEC
         }
 
         /// <summary>
-        /// One quad on the top face of each cell, in the colour of its GridInfo.
+        /// One quad on the floor of each cell, in the colour of its GridInfo.
         /// </summary>
         public static void CalculateHighlightGrid(ref Mesh mesh, params GridInfo[] infos)
         {
@@ -61,7 +61,7 @@ namespace PELDETEC
             {
                 foreach (Vector3Int position in info.positions)
                 {
-                    AddQuad(vertices, triangles, (Vector3)position + Vector3.up);
+                    AddQuad(vertices, triangles, position);
                     colors.AddRange(new Color[] { info.color, info.color, info.color, info.color });
                 }
             }

@@ -125,13 +125,14 @@ namespace PELDETEC
         public void OnLoad(string info)
         {
             // The parsed copy is only a temporary object and is destroyed at the end. The room
-            // list is rebuilt from m_RegisteredRoomsSaving.
+            // list is rebuilt from its m_RegisteredRoomsSaving, leaving out rooms gone since.
             RoomGrid loadObj = JsonUtility.FromJson<RoomGrid>(info);
 
             m_RegisteredRooms.Clear();
-            for (int i = 0; i < m_RegisteredRoomsSaving.Count; i++)
+            for (int i = 0; i < loadObj.m_RegisteredRoomsSaving.Count; i++)
             {
-                m_RegisteredRooms.Add((Room)SaveController.GUIDToSavable(m_RegisteredRoomsSaving[i]));
+                Room room = (Room)SaveController.GUIDToSavable(loadObj.m_RegisteredRoomsSaving[i]);
+                if (room != null) m_RegisteredRooms.Add(room);
             }
 
             Destroy(loadObj);

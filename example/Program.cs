@@ -81,7 +81,7 @@ namespace Example
             foreach (var texture in GUI.drawnTextures) s.AppendLine("texture " + texture.texture?.name + " at " + R(texture.rect));
             foreach (var mesh in Graphics.drawn) s.AppendLine("mesh of " + mesh.mesh?.vertices?.Length + " vertices at " + V(mesh.position));
             foreach (Renderer r in UnityEngine.Object.FindObjectsOfType<Renderer>())
-                if (r.enabled && r.gameObject.activeInHierarchy) s.AppendLine("renderer " + r.name + " at " + V(r.transform.position) + " on screen " + V2(Camera.main.WorldToScreenPoint(r.transform.position)));
+                if (r.gameObject.activeInHierarchy) s.AppendLine("renderer " + r.name + " at " + V(r.transform.position) + " on screen " + V2(Camera.main.WorldToScreenPoint(r.transform.position)));
             return s.ToString();
         }
 

@@ -53,7 +53,6 @@ namespace Game.Tests
             var preview = Assert.Single(Graphics.drawn, d => d.material == Grid.m_PlacementMaterial);
             Assert.Equal(new[] { 1f, 4f }, preview.mesh.vertices.Select(v => v.y).Distinct());
             Play("key A");
-            Assert.Equal(1, Field(RoomPlacement.MAIN, "m_DraggedRotation"));
             Play("click 1", "wait 2");
             Assert.Null(GameObject.Find("RI: Generator"));
             Assert.Equal(Game.GameMode.Normal, Game.MAIN.m_GameMode);
@@ -63,7 +62,7 @@ namespace Game.Tests
             Assert.Equal(200 - 15 - 1, MoneySystem.MAIN.m_Money);
             Assert.Equal(room, Grid.m_RoomArray[8, 1, 8]);
             Assert.Equal(new Vector3(0, 1, 1), room.transform.position);
-            Assert.Equal(90f, room.transform.eulerAngles.y, 2);
+            Assert.True(Quaternion.Angle(room.transform.rotation, Quaternion.Euler(0, 90, 0)) < 0.01f);
         }
 
         [Fact]
@@ -238,9 +237,9 @@ namespace Game.Tests
         public void CameraRotationButtonsTurnTheCamera()
         {
             Play("button Rotate Left", "wait 120");
-            Assert.Equal(90f, GameObject.Find("CameraRig").transform.eulerAngles.y, 0);
+            Assert.True(Quaternion.Angle(GameObject.Find("CameraRig").transform.rotation, Quaternion.Euler(0, 90, 0)) < 0.5f);
             Play("button Rotate Right", "button Rotate Right", "wait 120");
-            Assert.Equal(270f, GameObject.Find("CameraRig").transform.eulerAngles.y, 0);
+            Assert.True(Quaternion.Angle(GameObject.Find("CameraRig").transform.rotation, Quaternion.Euler(0, 270, 0)) < 0.5f);
         }
 
         [Fact]

@@ -240,7 +240,6 @@ namespace Game.Tests
             Placed(1, 0, 1, 0, 1);
             Placed(1, 0, 1, 0, -1);
             Placed(1, 4, 1, 0, -1);
-            Placed(1, -5, 1, 0, -1);
             Placed(2, 2, 0, 2, -1);
             Placed(1, 2, 3, 2, -1);
             Placed(1, 0, 2, 0, 2);

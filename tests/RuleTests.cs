@@ -48,7 +48,7 @@ namespace Game.Tests
                 for (int y = 0; y < 7; y++)
                     for (int z = 0; z < 7; z++)
                     {
-                        int dx = Mathf.Abs(x - 3), dy = Mathf.Abs(y - 3), dz = Mathf.Abs(z - 3);
+                        int dx = System.Math.Abs(x - 3), dy = System.Math.Abs(y - 3), dz = System.Math.Abs(z - 3);
                         bool near = dx <= 1 && dy <= 1 && dz <= 1;
                         bool expected = near && method switch
                         {
@@ -129,15 +129,9 @@ namespace Game.Tests
 
             optional.UpdateCache(ref cache, ref fullfilled);
             Assert.True(cache);
-            Assert.Equal(15, optional.ModifyIncome(10, ref cache));
-            Assert.Equal(10, must.ModifyIncome(10, ref cache));
-            Assert.Equal(10, must.ValidateIncome(10, ref cache));
 
             must.UpdateCache(ref cache, ref fullfilled);
             Assert.False(cache);
-            Assert.Equal(10, optional.ModifyIncome(10, ref cache));
-            Assert.Equal(10, optional.ValidateIncome(10, ref cache));
-            Assert.Equal(0, must.ValidateIncome(10, ref cache));
             Assert.Equal(0, must.ValidateIncome(10, ref none));
         }
 

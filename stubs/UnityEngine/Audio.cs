@@ -1,8 +1,8 @@
 // Stand-in for the Unity engine: audio sources and clips hold their settings; nothing plays.
 namespace UnityEngine
 {
-    public enum AudioRolloffMode { Logarithmic, Linear, Custom }
-    public enum AudioSourceCurveType { CustomRolloff, SpatialBlend, ReverbZoneMix, Spread }
+    public enum AudioRolloffMode { Custom = 2 }
+    public enum AudioSourceCurveType { CustomRolloff }
 
     public class AudioClip : Object
     {

@@ -90,18 +90,6 @@ namespace UnityEngine
             if (keys != null) foreach (Keyframe k in keys) AddKey(k);
         }
 
-        public Keyframe[] keys
-        {
-            get => m_Keys.ToArray();
-            set
-            {
-                m_Keys.Clear();
-                if (value != null) foreach (Keyframe k in value) AddKey(k);
-            }
-        }
-
-        public int length => m_Keys.Count;
-
         // Inserts the key in time order; returns its index, or -1 when a key already has that time.
         public int AddKey(Keyframe key)
         {

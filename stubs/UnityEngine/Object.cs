@@ -49,7 +49,6 @@ namespace UnityEngine
         public static implicit operator bool(Object o) { return !IsNull(o); }
         public override bool Equals(object other) { return other is Object o ? this == o : other == null && IsNull(this); }
         public override int GetHashCode() { return m_InstanceID; }
-        public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
         /// <summary>Takes effect at the end of the frame.</summary>
         public static void Destroy(Object obj)
@@ -109,21 +108,19 @@ namespace UnityEngine
                 (!(o is GameObject g) || g.activeInHierarchy)).ToArray();
         }
 
-        public static T Instantiate<T>(T original) where T : Object { return Instantiate(original, null, false, default(Vector3), default(Quaternion)); }
+        public static T Instantiate<T>(T original) where T : Object { return Instantiate(original, false, default(Vector3), default(Quaternion)); }
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
-            return Instantiate(original, null, true, position, rotation);
+            return Instantiate(original, true, position, rotation);
         }
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return Instantiate(original, parent, false, default(Vector3), default(Quaternion)); }
 
         /// <summary>
         /// Clones a GameObject with its children and components (or the GameObject of a component).
         /// Fields of the clones that point into the cloned hierarchy point at the clones, and
         /// UnityEvent listeners on cloned objects call the clones.
         /// </summary>
-        static T Instantiate<T>(T original, Transform parent, bool place, Vector3 position, Quaternion rotation) where T : Object
+        static T Instantiate<T>(T original, bool place, Vector3 position, Quaternion rotation) where T : Object
         {
             GameObject source = original is Component oc ? oc.gameObject : original as GameObject;
             if (source == null)
@@ -140,7 +137,6 @@ namespace UnityEngine
             clone.name = source.name + "(Clone)";
             foreach (KeyValuePair<Object, Object> pair in map.ToArray())
                 if (pair.Key is Component) Cloning.CopyFields(pair.Key, pair.Value, map);
-            if (parent != null) clone.transform.SetParent(parent, false);
             if (place)
             {
                 clone.transform.position = position;

@@ -71,14 +71,12 @@ namespace UnityEngine
 
         /// <summary>Fixed per frame; the host may set it.</summary>
         public static float deltaTime { get { return s_DeltaTime; } set { s_DeltaTime = value; } }
-        public static float time { get; private set; }
         public static float timeSinceLevelLoad { get; internal set; }
         public static int frameCount { get; private set; }
 
         internal static void Advance()
         {
             frameCount++;
-            time += s_DeltaTime;
             timeSinceLevelLoad += s_DeltaTime;
         }
     }
@@ -122,13 +120,7 @@ namespace UnityEngine
         }
     }
 
-    public enum KeyCode
-    {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Delete = 127, UpArrow = 273, DownArrow, RightArrow, LeftArrow
-    }
+    public enum KeyCode { A = 97, D = 100 }
 
     public static class Screen
     {

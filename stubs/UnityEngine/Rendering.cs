@@ -7,37 +7,21 @@ namespace UnityEngine
     public class Mesh : Object
     {
         public Vector3[] vertices = new Vector3[0];
-        public Vector3[] normals = new Vector3[0];
         public int[] triangles = new int[0];
         public Vector2[] uv = new Vector2[0];
         public Color[] colors = new Color[0];
-        public Bounds bounds;
 
         public void Clear()
         {
             vertices = new Vector3[0];
-            normals = new Vector3[0];
             triangles = new int[0];
             uv = new Vector2[0];
             colors = new Color[0];
         }
 
-        public void RecalculateNormals()
-        {
-            normals = new Vector3[vertices.Length];
-            for (int i = 0; i + 2 < triangles.Length; i += 3)
-            {
-                Vector3 a = vertices[triangles[i]], b = vertices[triangles[i + 1]], c = vertices[triangles[i + 2]];
-                Vector3 n = Vector3.Cross(b - a, c - a).normalized;
-                normals[triangles[i]] = normals[triangles[i + 1]] = normals[triangles[i + 2]] = n;
-            }
-        }
+        public void RecalculateNormals() { }
 
-        public void RecalculateBounds()
-        {
-            bounds = new Bounds(vertices.Length > 0 ? vertices[0] : Vector3.zero, Vector3.zero);
-            foreach (Vector3 v in vertices) bounds.Encapsulate(v);
-        }
+        public void RecalculateBounds() { }
     }
 
     public class Shader : Object
@@ -53,7 +37,6 @@ namespace UnityEngine
     {
         readonly Dictionary<string, float> m_Floats = new Dictionary<string, float>();
         public Shader shader;
-        public Color color = Color.white;
 
         public Material(Shader shader) { this.shader = shader; }
 
@@ -61,23 +44,19 @@ namespace UnityEngine
         {
             name = source.name;
             shader = source.shader;
-            color = source.color;
             foreach (KeyValuePair<string, float> pair in source.m_Floats) m_Floats[pair.Key] = pair.Value;
         }
 
         public void SetFloat(string name, float value) { m_Floats[name] = value; }
     }
 
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, R8 = 63 }
-    public enum FilterMode { Point, Bilinear, Trilinear }
+    public enum TextureFormat { RGBA32 = 4, R8 = 63 }
+    public enum FilterMode { Point, Bilinear }
 
     public class Texture : Object
     {
         [SerializeField] protected int m_Width, m_Height;
         public FilterMode filterMode = FilterMode.Bilinear;
-
-        public int width { get { return m_Width; } }
-        public int height { get { return m_Height; } }
     }
 
     public class Texture2D : Texture
@@ -99,11 +78,8 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        [SerializeField] bool m_Enabled = true;
         [SerializeField] Material[] m_Materials = new Material[0];
         bool m_Instanced;
-
-        public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
 
         /// <summary>The world box of a unit cube centred on the transform, as a default cube shows.</summary>
         public Bounds bounds
@@ -134,8 +110,6 @@ namespace UnityEngine
             }
             set { sharedMaterials = value; m_Instanced = true; }
         }
-
-        public Material material { get { Material[] all = materials; return all.Length > 0 ? all[0] : null; } set { materials = new[] { value }; } }
     }
 
     public class MeshRenderer : Renderer { }
@@ -157,8 +131,8 @@ namespace UnityEngine
         }
     }
 
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+    public enum TextAnchor { MiddleCenter = 4 }
+    public enum FontStyle { Bold = 1 }
 
     public class GUIContent
     {
@@ -168,7 +142,6 @@ namespace UnityEngine
 
     public class GUIStyle
     {
-        public string name = "";
         public TextAnchor alignment;
         public int fontSize;
         public FontStyle fontStyle;
@@ -176,7 +149,6 @@ namespace UnityEngine
         public GUIStyle() { }
         public GUIStyle(GUIStyle other)
         {
-            name = other.name;
             alignment = other.alignment;
             fontSize = other.fontSize;
             fontStyle = other.fontStyle;
@@ -185,7 +157,7 @@ namespace UnityEngine
 
     public class GUISkin : ScriptableObject
     {
-        public GUIStyle GetStyle(string styleName) { return new GUIStyle { name = styleName }; }
+        public GUIStyle GetStyle(string styleName) { return new GUIStyle(); }
     }
 
     /// <summary>IMGUI: labels and textures are recorded, with their rects in GUI space (origin top left).</summary>
@@ -199,7 +171,6 @@ namespace UnityEngine
 
         public static GUISkin skin { get { return s_Skin ? s_Skin : (s_Skin = ScriptableObject.CreateInstance<GUISkin>()); } }
 
-        public static void Label(Rect position, string text) { drawnLabels.Add((position, text)); }
         public static void Label(Rect position, GUIContent content, GUIStyle style) { drawnLabels.Add((position, content.text)); }
         public static void DrawTexture(Rect position, Texture image) { drawnTextures.Add((position, image)); }
     }

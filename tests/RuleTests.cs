@@ -122,8 +122,8 @@ namespace Game.Tests
         [Fact]
         public void Income_FollowsTheCacheAndWantedValue()
         {
-            var optional = new EffectReciever { m_RequirementState = RequirementState.Optional, m_ExtraIncome = 5, m_WantedValue = false };
-            var must = new EffectReciever { m_RequirementState = RequirementState.Must, m_ExtraIncome = 5 };
+            var optional = new EffectReciever { m_RequirementState = RequirementState.Optional, m_WantedValue = false };
+            var must = new EffectReciever { m_RequirementState = RequirementState.Must };
             bool? cache = null, none = null;
             bool fullfilled = false;
 

@@ -208,8 +208,9 @@ namespace Game.Tests
         [Fact]
         public void FloorPickerOpensPacksAndSetsTheActiveFloor()
         {
-            Play("wait 30");
             PELDETEC.UI.MiniMapSystem miniMap = Find<PELDETEC.UI.MiniMapSystem>("MiniMap");
+            miniMap.m_FloorPackPrefab.GetComponent<RectTransform>().sizeDelta = new Vector2(60, 40.1f);
+            Play("wait 30");
             var packs = Object.FindObjectsOfType<PELDETEC.UI.FloorPack>();
             Assert.Equal(2, packs.Length);
             Assert.Equal(0, miniMap.m_ActivePackID);

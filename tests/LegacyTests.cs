@@ -54,6 +54,21 @@ namespace Game.Tests
             Assert.Same(room, grid.m_RoomArray[4, 1, 4]);
             Assert.Equal(100 - 21, controller.m_Money);
             Assert.Equal("-21€", TextOf("Message(Clone)"));
+
+            controller.m_Swing = false;
+            Assert.Same(Drop("Park", "2.5 1 2.5"), grid.m_RoomArray[6, 1, 6]);
+        }
+
+        [Fact]
+        public void PickingARoomWhileOneFallsKeepsTheNewOne()
+        {
+            Play("button Build Dorm", "point 0.5 1 0.5", "wait 30", "click 0", "button Build Park", "wait 60");
+            Assert.Single(grid.m_RegisteredRooms);
+            var park = (GameObject)Field(controller, "m_DraggedRoom");
+            Assert.Equal("Park(Clone)", park.name);
+
+            Play("click 1", "wait 2");
+            Assert.False(park);
         }
 
         [Fact]
@@ -203,6 +218,8 @@ namespace Game.Tests
         [Fact]
         public void FloorButtonSetsTheActiveFloorAndLiftsTheCamera()
         {
+            MiniMapSystem miniMap = Find<MiniMapSystem>("MiniMap");
+            miniMap.m_FloorPackPrefab.GetComponent<RectTransform>().sizeDelta = new Vector2(60, 40.1f);
             Play("wait 30");
             RectTransform floor = Object.FindObjectsOfType<Floor>().Single(f => f.m_PackID == 3).m_RectTransform;
             Vector3 centre = floor.position + new Vector3((0.5f - floor.pivot.x) * floor.sizeDelta.x, (0.5f - floor.pivot.y) * floor.sizeDelta.y, 0);
@@ -210,6 +227,12 @@ namespace Game.Tests
 
             Assert.Equal(3, grid.m_ActiveFloor);
             Assert.Equal(3 + grid.transform.position.y, GameObject.Find("CameraRig").transform.position.y, 1);
+
+            FloorPack[] packs = Object.FindObjectsOfType<FloorPack>();
+            packs[1].Open();
+            Play("wait 30");
+            Assert.Equal(miniMap.m_ClosedPackSize, packs[0].m_RectTransform.sizeDelta.y);
+            Assert.Equal(miniMap.m_OpenPackSize, packs[1].m_RectTransform.sizeDelta.y);
         }
 
         [Fact]

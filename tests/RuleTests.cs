@@ -164,6 +164,7 @@ namespace Game.Tests
         public void LegacyDemand_PopStopsAtZeroSubGoesBelow()
         {
             var demand = new LDemand();
+            Assert.Equal(new[] { LDemand.Kind.Student, LDemand.Kind.Single, LDemand.Kind.Family }, demand.m_Demands.Keys);
             demand.AddDemand(LDemand.Kind.Student, 1);
 
             Assert.True(demand.PopDemand(LDemand.Kind.Student));

@@ -18,7 +18,7 @@ namespace Legacy
             m_Demands = new Dictionary<Kind, int>();
 
             // generate new values for all kinds
-            List<Kind> types = new List<Kind>(System.Enum.GetValues(typeof(Effect)).Cast<Kind>());
+            List<Kind> types = new List<Kind>(System.Enum.GetValues(typeof(Kind)).Cast<Kind>());
             for(int i = 0; i < types.Count; i++)
             {
                 m_Demands.Add(types[i], 0);

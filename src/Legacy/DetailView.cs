@@ -82,12 +82,9 @@ namespace Legacy
             else
                 m_RepairText.text = "Fully repaired!";
 
-            // The conditions view is only refreshed when there is a requirement, so it keeps its
-            // previous content otherwise.
-            if (room.m_RequiredEffect != null)
-            {
-                m_ConditionsView.UpdateConditions(room.m_RequiredEffect);
-            }
+            // Refreshed for every room, so no requirements of the previous room stay on show; null
+            // hides the group.
+            m_ConditionsView.UpdateConditions(room.m_RequiredEffect);
         }
 
         public void Close()

@@ -373,17 +373,20 @@ namespace Legacy
             // destroy cache, no longer needed
             m_DraggedRoom = null;
 
-            // disable swing anchor
-            swingAnchor.gameObject.GetComponent<SwingAnchor>().enabled = false;
-
-            // wait for it to slow down quite a bit
-            while (Quaternion.Angle(swingAnchor.localRotation, Quaternion.identity) > 4f)
+            // disable swing anchor; with swinging off there is none
+            if (swingAnchor)
             {
-                swingAnchor.localRotation = Quaternion.Slerp(swingAnchor.localRotation, Quaternion.identity, Time.deltaTime * 20);
-                yield return null;
-            }
+                swingAnchor.gameObject.GetComponent<SwingAnchor>().enabled = false;
 
-            GameObjectTool.DegenerateSwingAnchor(swingAnchor.gameObject);
+                // wait for it to slow down quite a bit
+                while (Quaternion.Angle(swingAnchor.localRotation, Quaternion.identity) > 4f)
+                {
+                    swingAnchor.localRotation = Quaternion.Slerp(swingAnchor.localRotation, Quaternion.identity, Time.deltaTime * 20);
+                    yield return null;
+                }
+
+                GameObjectTool.DegenerateSwingAnchor(swingAnchor.gameObject);
+            }
 
             draggedRoom.transform.rotation = Quaternion.Euler(0, draggedRotation * 90, 0);
 
@@ -497,8 +500,12 @@ namespace Legacy
                 ShowMessage(Input.mousePosition, "-" + (roomComponent.m_Cost + m_CostPerFloor * placedFloor) + "€", Color.red);
             }
 
-            // return because I'm a dodgy man *evil*
-            m_DraggedRoom = draggedRoom;
+            // return because I'm a dodgy man *evil*; a room picked during the fall stays in hand,
+            // and a refused room is then removed
+            if (!m_DraggedRoom)
+                m_DraggedRoom = draggedRoom;
+            else if (draggedRoom)
+                Destroy(draggedRoom);
         }
 
         public void RepairRoom(Room room)

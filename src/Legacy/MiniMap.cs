@@ -144,9 +144,9 @@ namespace Legacy
 
             Vector2 startSize = this.m_RectTransform.sizeDelta;
             float time = 0f;
-            // The threshold is near the smallest float, so the loop in effect ends once Lerp
-            // reaches t >= 1 and returns the target exactly.
-            while (Mathf.Abs(this.m_RectTransform.sizeDelta.y - this.m_MiniMap.m_OpenPackSize) >= 3e-45f)
+            // The loop ends once Lerp reaches t >= 1, compared with what Lerp gives there: start +
+            // (target - start) can miss a non-integer target by a rounding step.
+            while (Mathf.Abs(this.m_RectTransform.sizeDelta.y - Mathf.Lerp(startSize.y, this.m_MiniMap.m_OpenPackSize, 1f)) >= 3e-45f)
             {
                 Vector2 currentSize = this.m_RectTransform.sizeDelta;
                 currentSize.y = Mathf.Lerp(startSize.y, this.m_MiniMap.m_OpenPackSize, time);
@@ -177,7 +177,7 @@ namespace Legacy
         {
             Vector2 startSize = this.m_RectTransform.sizeDelta;
             float time = 0f;
-            while (Mathf.Abs(this.m_RectTransform.sizeDelta.y - this.m_MiniMap.m_ClosedPackSize) >= 3e-45f)
+            while (Mathf.Abs(this.m_RectTransform.sizeDelta.y - Mathf.Lerp(startSize.y, this.m_MiniMap.m_ClosedPackSize, 1f)) >= 3e-45f)
             {
                 Vector2 currentSize = this.m_RectTransform.sizeDelta;
                 currentSize.y = Mathf.Lerp(startSize.y, this.m_MiniMap.m_ClosedPackSize, time);

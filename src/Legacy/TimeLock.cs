@@ -47,14 +47,14 @@ namespace Legacy
 
         /// <summary>
         /// A negative time replaces the count and marks the lock as unlimited; a positive time adds
-        /// to what remains.
+        /// to what remains of a limited lock.
         /// </summary>
         public void Unlock(int time)
         {
             if (time < 0)
             {
                 m_RemainingTime = time;
-            } else
+            } else if (m_RemainingTime >= 0)
             {
                 m_RemainingTime += time;
             }

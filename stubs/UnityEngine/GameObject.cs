@@ -107,8 +107,15 @@ namespace UnityEngine
     {
         internal GameObject m_GameObject;
 
-        public GameObject gameObject { get { return m_GameObject; } }
-        public Transform transform { get { return m_GameObject == null ? null : m_GameObject.transform; } }
+        public GameObject gameObject { get { return Alive().m_GameObject; } }
+        public Transform transform { get { return Alive().m_GameObject == null ? null : m_GameObject.transform; } }
+
+        /// <summary>As in Unity, a destroyed component throws when its object or transform is asked for.</summary>
+        Component Alive()
+        {
+            if (m_Destroyed) throw new MissingReferenceException("The object of type '" + GetType().Name + "' has been destroyed but you are still trying to access it.");
+            return this;
+        }
         public override string name
         {
             get { return m_GameObject == null ? base.name : m_GameObject.name; }
@@ -135,6 +142,11 @@ namespace UnityEngine
         }
 
         public bool isActiveAndEnabled { get { return m_Enabled && m_GameObject != null && m_GameObject.activeInHierarchy; } }
+    }
+
+    public class MissingReferenceException : Exception
+    {
+        public MissingReferenceException(string message) : base(message) { }
     }
 
     public sealed class Coroutine

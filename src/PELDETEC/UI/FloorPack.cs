@@ -75,9 +75,10 @@ namespace PELDETEC.UI
             Vector2 startSize = m_RectTransform.sizeDelta;
 
             float time = 0;
-            // The threshold is near the smallest float, so the loop effectively ends only when
-            // Lerp reaches the target after time passes 1; the size is then set exactly.
-            while(Mathf.Abs(m_RectTransform.sizeDelta.y - m_MiniMap.m_OpenPackSize) >= 3e-45f)
+            // The loop ends once time passes 1, compared with what Lerp gives there: start +
+            // (target - start) can miss a non-integer target by a rounding step. The size is then
+            // set exactly.
+            while(Mathf.Abs(m_RectTransform.sizeDelta.y - Mathf.Lerp(startSize.y, m_MiniMap.m_OpenPackSize, 1f)) >= 3e-45f)
             {
                 Vector2 currentSize = m_RectTransform.sizeDelta;
                 // Lerp runs from the size at start, so reopening midway still takes the full
@@ -111,7 +112,7 @@ namespace PELDETEC.UI
             Vector2 startSize = m_RectTransform.sizeDelta;
 
             float time = 0;
-            while (Mathf.Abs(m_RectTransform.sizeDelta.y - m_MiniMap.m_ClosedPackSize) >= 3e-45f)
+            while (Mathf.Abs(m_RectTransform.sizeDelta.y - Mathf.Lerp(startSize.y, m_MiniMap.m_ClosedPackSize, 1f)) >= 3e-45f)
             {
                 Vector2 currentSize = m_RectTransform.sizeDelta;
                 currentSize.y = Mathf.Lerp(startSize.y, m_MiniMap.m_ClosedPackSize, time);

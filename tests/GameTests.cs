@@ -63,6 +63,9 @@ namespace Game.Tests
             Assert.Equal(room, Grid.m_RoomArray[8, 1, 8]);
             Assert.Equal(new Vector3(0, 1, 1), room.transform.position);
             Assert.True(Quaternion.Angle(room.transform.rotation, Quaternion.Euler(0, 90, 0)) < 0.01f);
+
+            RoomPlacement.MAIN.m_Swing = false;
+            Assert.Equal(Place("Generator", 2.5f, 0.5f), Grid.m_RoomArray[10, 1, 8]);
         }
 
         [Fact]
@@ -282,7 +285,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void CastValidRoomPositionNeedsSupportRoomAndBoundsAndDropsOntoTheHighestRest()
+        public void CastValidRoomPositionNeedsSupportRoomAndBoundsAndDropsByTheSmallestFall()
         {
             RoomTemplate townhouse = Template("Townhouse");
             Room room = Grid.BasicRoom();
@@ -304,6 +307,15 @@ namespace Game.Tests
             Assert.False(Grid.CastValidRoomPosition(new Vector3Int(8, 20, 8), Quaternion.identity, townhouse, ref root, out cells, ref floors));
             Grid.m_RoomArray[3, 0, 3] = null;
             Assert.False(Grid.CastValidRoomPosition(new Vector3Int(3, 6, 3), Quaternion.identity, townhouse, ref root, out cells, ref floors));
+            Assert.False(Grid.CastValidRoomPosition(new Vector3Int(8, 6, -1), Quaternion.identity, townhouse, ref root, out cells, ref floors));
+
+            // A voxel over (8, 2, 8) falls 3, one higher up over (9, 3, 8) would fall 5: the shape falls 3.
+            RoomTemplate stepped = ScriptableObject.CreateInstance<RoomTemplate>();
+            stepped.m_VoxelGrid = new PELDETEC.RoomVoxelArray(2, 4, 1);
+            stepped.m_VoxelGrid[0, 0, 0] = stepped.m_VoxelGrid[1, 3, 0] = new RoomVoxel { m_Type = RoomVoxel.VoxelType.Normal };
+            Grid.m_RoomArray[9, 1, 8] = Grid.m_RoomArray[9, 2, 8] = Grid.m_RoomArray[9, 3, 8] = room;
+            Assert.True(Grid.CastValidRoomPosition(new Vector3Int(8, 6, 8), Quaternion.identity, stepped, ref root, out cells, ref floors));
+            Assert.Equal(new[] { new Vector3Int(8, 3, 8), new Vector3Int(9, 6, 8) }, cells);
         }
     }
 }

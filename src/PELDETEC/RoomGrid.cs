@@ -360,7 +360,7 @@ namespace PELDETEC
         #region Placement
         /// <summary>
         /// Projects a template's voxels from the cursor, then drops the whole shape straight down
-        /// until its lowest-resting voxel sits on an existing room. It fails if no voxel has
+        /// until the first of its voxels to land sits on an existing room. It fails if no voxel has
         /// support, or if the shape would leave the grid or overlap a room.
         /// </summary>
         public bool CastValidRoomPosition(Vector3Int coordinates, Quaternion rotation, RoomTemplate room, ref Vector3Int validRoot, out Vector3Int[] validPositions, ref int floors)
@@ -392,6 +392,13 @@ namespace PELDETEC
             for (int i = 0; i < foundPositions.Count; i++)
             {
                 var position0 = foundPositions[i];
+                // A voxel outside the grid is ruled out like a blocked one; the bounds check after
+                // the drop still refuses a shape that stays outside.
+                if (!m_RoomArray.IsInBounds(position0))
+                {
+                    floorDiff[i] = int.MinValue;
+                    continue;
+                }
                 // Scans down the column. floorDiff becomes the height just above the first
                 // occupied cell found. It stays 0 if the column is empty, and 0 counts as
                 // unsupported.
@@ -411,9 +418,14 @@ namespace PELDETEC
                 }
             }
 
-            // The highest resting level limits how far the shape can fall. Example: a voxel at y=5
-            // above a room at y=2 rests at 3, so diff = 2 and every voxel moves down 2.
+            // The supported voxel with the smallest fall limits how far the shape can fall. Example:
+            // a voxel at y=5 above a room at y=2 rests at 3, so diff = 2 and every voxel moves down 2.
             int maxIndex = floorDiff.IndexOfMax();
+            for (int i = 0; i < floorDiff.Length; i++)
+            {
+                if (floorDiff[i] > 0 && foundPositions[i].y - floorDiff[i] < foundPositions[maxIndex].y - floorDiff[maxIndex])
+                    maxIndex = i;
+            }
             if (floorDiff[maxIndex] <= 0)
             {
                 validPositions = null;

@@ -210,17 +210,21 @@ namespace PELDETEC
             m_DraggedRoom = null;
             m_SwingAnchor = null;
             room.transform.rotation = Quaternion.Euler(0, 90 * rotation, 0);
-            anchor.gameObject.GetComponent<SwingAnchor>().enabled = false;
-
-            // Swinging eases back to upright until it is within 4°, and only then does the fall
-            // start.
-            while (Quaternion.Angle(anchor.localRotation, Quaternion.identity) > 4)
+            // With swinging off there is no anchor to settle.
+            if (anchor)
             {
-                anchor.localRotation = Quaternion.Slerp(anchor.localRotation, Quaternion.identity, Time.deltaTime * 20);
-                yield return null;
-            }
+                anchor.gameObject.GetComponent<SwingAnchor>().enabled = false;
 
-            Essentials.GameObjectTool.DegenerateSwingAnchor(anchor.gameObject);
+                // Swinging eases back to upright until it is within 4°, and only then does the fall
+                // start.
+                while (Quaternion.Angle(anchor.localRotation, Quaternion.identity) > 4)
+                {
+                    anchor.localRotation = Quaternion.Slerp(anchor.localRotation, Quaternion.identity, Time.deltaTime * 20);
+                    yield return null;
+                }
+
+                Essentials.GameObjectTool.DegenerateSwingAnchor(anchor.gameObject);
+            }
             GameObject fallAnchor = Essentials.GameObjectTool.GenerateFallAnchor(room);
             float speed = 0.4f;
             float stretch = 0.4f;

@@ -144,6 +144,8 @@ namespace Game.Tests
             Play("button Speed x2", "wait 151");
             Assert.Equal("01.02.2028", Text("DateDisplay"));
 
+            DateArgs month = null;
+            GridEvents.MonthChanged += (sender, args) => month = args;
             SetField(TimeSystem.MAIN, "m_Month", 10);
             Play("wait 300");
             Assert.Equal("01.12.2028", Text("DateDisplay"));
@@ -151,6 +153,7 @@ namespace Game.Tests
             Assert.Equal("31.12.2028", Text("DateDisplay"));
             Play("wait 10");
             Assert.Equal("01.01.2029", Text("DateDisplay"));
+            Assert.Equal((0, 0, 2029), (month.day, month.month, month.year));
             Assert.Equal("Sunday", TimeSystem.GetWeekDayName(30, 11, 2028));
             Assert.Equal(0, TimeSystem.GetWeekDay(0, 0, 2029));
         }

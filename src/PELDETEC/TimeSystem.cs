@@ -47,12 +47,12 @@ namespace PELDETEC
             {
                 m_Month += 1;
                 // Leftover time past the month boundary is thrown away rather than carried over to
-                // the next month.
+                // the next month, which starts on day 0.
                 m_MonthProcess = 0;
+                m_Day = 0;
 
-                GridEvents.MonthChanged.Invoke(this, new DateArgs(m_Day, m_Month, m_Year));
-
-                // Months are numbered 0 to 11, so the year rolls over at 12.
+                // Months are numbered 0 to 11, so the year rolls over at 12, before the month change
+                // is told.
                 if (m_Month >= 12)
                 {
                     m_Year += 1;
@@ -60,6 +60,8 @@ namespace PELDETEC
 
                     GridEvents.YearChanged?.Invoke(this, new DateArgs(m_Day, m_Month, m_Year));
                 }
+
+                GridEvents.MonthChanged.Invoke(this, new DateArgs(m_Day, m_Month, m_Year));
             }
             // The day comes from the fraction of the month that has passed. For example, a 30-day
             // month 10 s into 20 s gives day 15.

@@ -187,7 +187,11 @@ namespace Game.Tests
             Assert.Equal("1", Text("Families Demand"));
             Assert.Equal(250, MoneySystem.MAIN.m_Money);
             Assert.Equal("The city pays 50 for the new tower in month 1.", history[0].m_Text);
-            Assert.True(UserEventController.EventRegistered(UserEventController.MAIN.m_ListenToEvents[1]));
+            UserEvent grant = UserEventController.MAIN.m_ListenToEvents[1];
+            Assert.True(UserEventController.EventRegistered(grant));
+            UserEvent reloaded = ScriptableObject.CreateInstance<DateUserEvent>();
+            JsonUtility.FromJsonOverwrite(JsonUtility.ToJson(grant), reloaded);
+            Assert.True(UserEventController.EventRegistered(reloaded));
 
             Play("wait 600");
             Assert.Equal("4", Text("Students Demand"));
@@ -264,8 +268,9 @@ namespace Game.Tests
             Room room = Place("Apartment", 0.5f, 0.5f);
             SetField(room, "m_Quality", 70f);
             SetField(room, "m_Inhabitants", 1);
-            HistoryEntry saved = new HistoryEntry("saved", "");
+            new HistoryEntry("saved", "", null, room);
             SaveController.Save("a");
+            Assert.Contains(room.guid.ToString(), room.OnSave());
 
             SetField(room, "m_Quality", 10f);
             SetField(room, "m_Inhabitants", 0);
@@ -276,7 +281,9 @@ namespace Game.Tests
 
             Assert.Equal(70f, Quality(room));
             Assert.Equal(1, Field(room, "m_Inhabitants"));
-            Assert.Equal(saved, ((HistoryEntry[])Field(HistoryController.MAIN, "m_Entries"))[0]);
+            HistoryEntry saved = ((HistoryEntry[])Field(HistoryController.MAIN, "m_Entries"))[0];
+            Assert.Equal("saved", saved.m_Title);
+            Assert.Same(room, saved.m_Selected);
             Assert.Equal(new[] { Grid.BasicRoom(), room }, Grid.GetRooms());
 
             Grid.DemolishRoom(room);

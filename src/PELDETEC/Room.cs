@@ -42,22 +42,23 @@ namespace PELDETEC
         [SerializeField]
         private float m_Quality = 100;
         [SerializeField]
-        private Guid m_Guid;
+        private string m_Guid;
 
         private bool inhabitedFull => m_Inhabitants >= m_Template.m_InhabitantAmount;
         private bool inhabited => m_Inhabitants > 0;
 
         /// <summary>
         /// Lazily assigns an identity on first read, so a room never reports Guid.Empty once asked.
+        /// It is kept as a string, as the engine serializes no Guid.
         /// </summary>
         public Guid guid
         {
             get
             {
-                if (m_Guid == Guid.Empty)
-                    m_Guid = Guid.NewGuid();
+                if (string.IsNullOrEmpty(m_Guid))
+                    m_Guid = Guid.NewGuid().ToString();
 
-                return m_Guid;
+                return new Guid(m_Guid);
             }
         }
         public int prio => 0;

@@ -37,7 +37,7 @@ namespace PELDETEC
 
         private List<Room> m_RegisteredRooms = new List<Room>();
         [SerializeField, HideInInspector]
-        private List<Guid> m_RegisteredRoomsSaving = new List<Guid>();
+        private List<string> m_RegisteredRoomsSaving = new List<string>();
 
         [SerializeField, HideInInspector]
         private int m_ActiveFloor = 4;
@@ -105,37 +105,35 @@ namespace PELDETEC
 
         #region ISavable
         [SerializeField, HideInInspector]
-        private Guid m_Guid;
-        public Guid guid { get { if (m_Guid == Guid.Empty) { m_Guid = Guid.NewGuid(); } return m_Guid; } }
+        private string m_Guid;
+        public Guid guid { get { if (string.IsNullOrEmpty(m_Guid)) { m_Guid = Guid.NewGuid().ToString(); } return new Guid(m_Guid); } }
 
         public int prio { get { return 1; } }
 
         public string OnSave()
         {
-            // Saves room identities instead of references; OnLoad resolves them through
-            // SaveController.
+            // Saves room identities instead of references, as strings since the engine serializes no
+            // Guid; OnLoad resolves them through SaveController.
             m_RegisteredRoomsSaving.Clear();
             for (int i = 0; i < m_RegisteredRooms.Count; i++)
             {
-                m_RegisteredRoomsSaving.Add(m_RegisteredRooms[i].guid);
+                m_RegisteredRoomsSaving.Add(m_RegisteredRooms[i].guid.ToString());
             }
             return JsonUtility.ToJson(this);
         }
 
         public void OnLoad(string info)
         {
-            // The parsed copy is only a temporary object and is destroyed at the end. The room
-            // list is rebuilt from its m_RegisteredRoomsSaving, leaving out rooms gone since.
-            RoomGrid loadObj = JsonUtility.FromJson<RoomGrid>(info);
+            // The engine makes no new component from JSON, so the saved grid is read into this one.
+            // The room list is rebuilt from its m_RegisteredRoomsSaving, leaving out rooms gone since.
+            JsonUtility.FromJsonOverwrite(info, this);
 
             m_RegisteredRooms.Clear();
-            for (int i = 0; i < loadObj.m_RegisteredRoomsSaving.Count; i++)
+            for (int i = 0; i < m_RegisteredRoomsSaving.Count; i++)
             {
-                Room room = (Room)SaveController.GUIDToSavable(loadObj.m_RegisteredRoomsSaving[i]);
+                Room room = (Room)SaveController.GUIDToSavable(new Guid(m_RegisteredRoomsSaving[i]));
                 if (room != null) m_RegisteredRooms.Add(room);
             }
-
-            Destroy(loadObj);
         }
         #endregion
 

@@ -6,26 +6,26 @@ namespace PELDETEC
     public class UserEvent : ScriptableObject
     {
         [SerializeField]
-        protected Guid m_GUID;
+        protected string m_GUID;
         public CastableEvent[] m_CastableEvents = new CastableEvent[0];
 
         public Guid guid
         {
             get
             {
-                return m_GUID;
+                return new Guid(m_GUID);
             }
         }
 
         /// <summary>
         /// Gives each asset a stable GUID the first time it is enabled, so events stay the same
-        /// across saves.
+        /// across saves; it is kept as a string, as the engine serializes no Guid.
         /// </summary>
         private void OnEnable()
         {
-            if(m_GUID == Guid.Empty)
+            if(string.IsNullOrEmpty(m_GUID))
             {
-                m_GUID = Guid.NewGuid();
+                m_GUID = Guid.NewGuid().ToString();
             }
         }
 

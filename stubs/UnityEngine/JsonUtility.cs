@@ -22,9 +22,10 @@ namespace UnityEngine
 
         public static T FromJson<T>(string json) { return (T)FromJson(json, typeof(T)); }
 
-        /// <summary>Into a new instance; a component is made detached from any game object.</summary>
+        /// <summary>Into a new instance of a plain class; as in Unity, not of an engine object type.</summary>
         public static object FromJson(string json, Type type)
         {
+            if (typeof(Object).IsAssignableFrom(type)) throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + ".'");
             object obj = Cloning.NewInstance(type);
             FromJsonOverwrite(json, obj);
             return obj;
@@ -35,10 +36,12 @@ namespace UnityEngine
             Fill(JsonNode.Parse(json).AsObject(), objectToOverwrite);
         }
 
+        /// <summary>Fields Unity leaves out, System.Guid and lists of it among them.</summary>
         static bool Skipped(Type type)
         {
             return typeof(Delegate).IsAssignableFrom(type) || typeof(Type).IsAssignableFrom(type) || type.IsInterface
-                || type == typeof(object) || typeof(IDictionary).IsAssignableFrom(type);
+                || type == typeof(object) || typeof(IDictionary).IsAssignableFrom(type)
+                || (type.IsGenericType ? type.GetGenericArguments()[0] : type) == typeof(Guid);
         }
 
         static JsonObject Write(object obj, int depth)
@@ -63,7 +66,6 @@ namespace UnityEngine
                 case Enum e: return JsonValue.Create(Convert.ToInt64(e));
                 case float f: return JsonValue.Create(f);
                 case double d: return JsonValue.Create(d);
-                case Guid g: return JsonValue.Create(g.ToString());
                 case IList list:
                     var array = new JsonArray();
                     foreach (object item in list) array.Add(Value(item, depth + 1));
@@ -89,7 +91,6 @@ namespace UnityEngine
             if (nullable != null) type = nullable;
             if (typeof(Object).IsAssignableFrom(type)) return Object.FromInstanceID((int)node["instanceID"]);
             if (type == typeof(string)) return (string)node;
-            if (type == typeof(Guid)) return Guid.Parse((string)node);
             if (type.IsEnum) return Enum.ToObject(type, (long)node);
             if (type.IsPrimitive) return ((JsonValue)node).Deserialize(type);
             if (type.IsArray)

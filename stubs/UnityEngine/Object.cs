@@ -20,7 +20,14 @@ namespace UnityEngine
         internal bool m_Destroyed;
         string m_Name = "";
 
-        public Object() { Register(); }
+        /// <summary>
+        /// A class of the game's own that derives from Object itself has no engine side, as in
+        /// Unity: it gets no instance ID, so JSON writes it as a reference to nothing.
+        /// </summary>
+        public Object()
+        {
+            if (GetType().Assembly == typeof(Object).Assembly || this is Component || this is ScriptableObject) Register();
+        }
 
         void Register()
         {

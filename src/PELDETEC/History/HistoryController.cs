@@ -17,16 +17,16 @@ namespace PELDETEC.History
         private HistoryEntry[] m_Entries;
 
         [SerializeField]
-        private Guid m_Guid;
+        private string m_Guid;
         public Guid guid
         {
             get
             {
-                if (m_Guid == Guid.Empty)
+                if (string.IsNullOrEmpty(m_Guid))
                 {
-                    m_Guid = Guid.NewGuid();
+                    m_Guid = Guid.NewGuid().ToString();
                 }
-                return m_Guid;
+                return new Guid(m_Guid);
             }
         }
         public int prio
@@ -39,13 +39,9 @@ namespace PELDETEC.History
 
         public void OnLoad(string info)
         {
-            // The temporary instance only serves to read the entries back, and it is destroyed
-            // once they are copied.
-            HistoryController hc = JsonUtility.FromJson<HistoryController>(info);
-
-            m_Entries = hc.m_Entries;
-
-            Destroy(hc);
+            // The engine makes no new component from JSON, so the entries are read back into this
+            // one.
+            JsonUtility.FromJsonOverwrite(info, this);
         }
 
         void Awake()

@@ -7,13 +7,13 @@ using PELDETEC.Saving;
 namespace PELDETEC.History
 {
     [Serializable]
-    public class HistoryEntry : UnityEngine.Object, ISerializationCallbackReceiver
+    public class HistoryEntry : ISerializationCallbackReceiver
     {
         public string m_Title, m_Text;
         public Texture m_Icon;
         public ISelectable m_Selected;
         [SerializeField]
-        private Guid m_SelectableID;
+        private string m_SelectableID;
         [SerializeField]
         public string m_IconID;
 
@@ -31,18 +31,18 @@ namespace PELDETEC.History
             HistoryController.AddEntry(this);
         }
         /// <summary>
-        /// Only the GUID of the selectable is saved. The object reference itself is rebuilt from
-        /// that GUID on load.
+        /// Only the GUID of the selectable is saved, as a string since the engine serializes no
+        /// Guid. The object reference itself is rebuilt from that GUID on load.
         /// </summary>
         void ISerializationCallbackReceiver.OnBeforeSerialize()
         {
             if (m_Selected != null)
             {
-                m_SelectableID = m_Selected.guid;
+                m_SelectableID = m_Selected.guid.ToString();
             }
             else
             {
-                m_SelectableID = Guid.Empty;
+                m_SelectableID = Guid.Empty.ToString();
             }
         }
 
@@ -52,7 +52,8 @@ namespace PELDETEC.History
         /// </summary>
         void ISerializationCallbackReceiver.OnAfterDeserialize()
         {
-            m_Selected = (ISelectable)SaveController.GUIDToSavable(m_SelectableID);
+            Guid id;
+            m_Selected = Guid.TryParse(m_SelectableID, out id) ? (ISelectable)SaveController.GUIDToSavable(id) : null;
         }
     }
 }

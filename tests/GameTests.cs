@@ -1,15 +1,19 @@
+using System;
 using System.Linq;
+using System.Reflection;
 using PELDETEC;
 using PELDETEC.History;
 using PELDETEC.Saving;
 using PELDETEC.UI;
 using TMPro;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests
 {
     using Game = PELDETEC.Game;
+    using Object = UnityEngine.Object;
 
     /// <summary>Scene 0, the game: cell (x, y, z) of the grid shows at world (x - 8, y, z - 8).</summary>
     public class GameTests : SceneTest
@@ -242,6 +246,18 @@ namespace Game.Tests
             rect.GetWorldCorners(corners);
             Vector3 centre = (corners[0] + corners[2]) / 2;
             Play($"mouse {centre.x} {centre.y}", "click 0");
+        }
+
+        [Fact]
+        public void ReloadingTheSceneLeavesNoHandlerOfItsDestroyedObjects()
+        {
+            Place("Generator", 0.5f, 0.5f);
+            SceneManager.LoadScene(0);
+            Play("wait 1");
+
+            foreach (FieldInfo field in typeof(GridEvents).GetFields())
+                foreach (Delegate handler in ((Delegate)field.GetValue(null))?.GetInvocationList() ?? new Delegate[0])
+                    Assert.True(!(handler.Target is Component component) || component, field.Name + " keeps a destroyed " + handler.Target.GetType().Name);
         }
 
         [Fact]

@@ -29,6 +29,11 @@ namespace Legacy
             GridEvents.CameraRotated += OnCameraRotated;
         }
 
+        void OnDestroy()
+        {
+            GridEvents.CameraRotated -= OnCameraRotated;
+        }
+
         private void OnCameraRotated(object sender, RotationArgs args)
         {
             if (args.direction == RotationArgs.Direction.Left)

@@ -25,6 +25,12 @@ namespace PELDETEC
             GridEvents.GridUpdated += UpdateBalance;
         }
 
+        void OnDestroy()
+        {
+            GridEvents.MonthChanged -= MonthEnd;
+            GridEvents.GridUpdated -= UpdateBalance;
+        }
+
         void Start()
         {
             GridEvents.CurrencyChanged.Invoke(MAIN, new CurrencyArgs(MAIN.m_Money, MAIN.m_Balance));

@@ -89,8 +89,13 @@ namespace PELDETEC
                 Initialize();
 
             // Subscribed for the whole lifetime; every room instance adds one handler to the
-            // static event.
+            // static event and takes it off when destroyed.
             GridEvents.MonthChanged += OnMonthEnd;
+        }
+
+        private void OnDestroy()
+        {
+            GridEvents.MonthChanged -= OnMonthEnd;
         }
 
         private void OnMonthEnd(object sender, DateArgs args)

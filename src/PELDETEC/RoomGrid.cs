@@ -149,6 +149,12 @@ namespace PELDETEC
             GridEvents.RoomPlaced += OnRoomPlaced;
         }
 
+        private void OnDestroy()
+        {
+            GridEvents.FloorChange -= OnFloorChanged;
+            GridEvents.RoomPlaced -= OnRoomPlaced;
+        }
+
         private void Start()
         {
             m_PlacementGrid = new Mesh();

@@ -37,6 +37,14 @@ namespace PELDETEC
             GridEvents.RoomRotated += RotateRoom;
         }
 
+        void OnDestroy()
+        {
+            GridEvents.TemplateSelected -= TemplateSelected;
+            GridEvents.RoomPlacementApproved -= ApprovePlacement;
+            GridEvents.RoomPlacementCanceled -= CanceledPlacement;
+            GridEvents.RoomRotated -= RotateRoom;
+        }
+
         void Update()
         {
             if(m_DraggedRoom)

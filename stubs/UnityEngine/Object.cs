@@ -88,6 +88,7 @@ namespace UnityEngine
 
         internal void Forget()
         {
+            if (this is MonoBehaviour awake && awake.m_Awake && !m_Destroyed) MonoBehaviour.SendMessage(awake, "OnDestroy");
             m_Destroyed = true;
             s_Objects.Remove(this);
             s_ByID.Remove(m_InstanceID);
@@ -100,6 +101,7 @@ namespace UnityEngine
 
         internal static void DestroyAll()
         {
+            foreach (MonoBehaviour mb in MonoBehaviour.s_Behaviours.ToArray()) if (mb.m_Awake) MonoBehaviour.SendMessage(mb, "OnDestroy");
             foreach (Object o in s_Objects.ToArray()) o.m_Destroyed = true;
             s_Objects.Clear();
             s_ByID.Clear();

@@ -12,6 +12,11 @@ namespace PELDETEC.UI
             GridEvents.DayChanged += DateChanged;
         }
 
+        private void OnDestroy()
+        {
+            GridEvents.DayChanged -= DateChanged;
+        }
+
         /// <summary>
         /// Date parts are zero-based, so 1 is added for display; the padding check compares before
         /// adding, so 8 becomes "09" and 9 becomes "10".

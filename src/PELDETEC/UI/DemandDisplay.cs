@@ -22,6 +22,11 @@ namespace PELDETEC.UI
             m_IconFrame.color = m_DemandType.m_Color;
         }
 
+        private void OnDestroy()
+        {
+            GridEvents.DemandChanged -= DemandChanged;
+        }
+
         private void DemandChanged(object sender, DemandArgs args)
         {
             // Every display hears every demand event, so only its own type is shown.

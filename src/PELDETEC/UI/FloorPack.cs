@@ -43,6 +43,11 @@ namespace PELDETEC.UI
             GridEvents.FloorPackChange += OnPackChanged;
         }
 
+        private void OnDestroy()
+        {
+            GridEvents.FloorPackChange -= OnPackChanged;
+        }
+
         /// <summary>
         /// Stops any running fold so open and close never animate together, then tells all packs
         /// about the change.

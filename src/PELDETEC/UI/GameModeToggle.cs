@@ -17,6 +17,11 @@ namespace PELDETEC.UI
             GridEvents.GameModeChanged += OnGameModeChanged;
         }
 
+        private void OnDestroy()
+        {
+            GridEvents.GameModeChanged -= OnGameModeChanged;
+        }
+
         /// <summary>
         /// Toggles between the two modes; any mode other than B switches to B.
         /// </summary>

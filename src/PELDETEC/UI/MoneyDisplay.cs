@@ -12,9 +12,13 @@ namespace PELDETEC.UI
 
         private void Awake()
         {
-            // Subscribed on a static event and never removed, so the handler stays attached if
-            // this object is destroyed.
+            // Subscribed on a static event until this object is destroyed.
             GridEvents.CurrencyChanged += UpdateGUI;
+        }
+
+        private void OnDestroy()
+        {
+            GridEvents.CurrencyChanged -= UpdateGUI;
         }
         
         //=== Event Handling ===//

@@ -25,6 +25,11 @@ namespace PELDETEC.UI
             GridEvents.SpeedModeChanged += OnSpeedChanged;
         }
 
+        private void OnDestroy()
+        {
+            GridEvents.SpeedModeChanged -= OnSpeedChanged;
+        }
+
         protected override void OnClick()
         {
             TimeSystem.SetSpeedMode(m_SpeedMode);

@@ -34,6 +34,7 @@ namespace PELDETEC.UI
         private GameObject m_Caller;
         private GameObject[] m_Buttons;
         private Coroutine m_Coroutine;
+        private Coroutine m_OpenCoroutine;
 
 
         //=== Unity Functions ===//
@@ -46,18 +47,18 @@ namespace PELDETEC.UI
         //=== Templates Handling ===//
         public void Open(GameObject caller, RoomTemplate[] templates, bool animate = true)
         {
-            // Stops only the background resize; button scale coroutines are not tracked and run to
-            // completion.
-            if(m_Coroutine != null)
-            {
-                StopCoroutine(m_Coroutine);
-            }
-
             // Any open set of buttons is closed first so only one caller's templates are shown at
             // a time.
             if(m_Caller != null)
             {
                 Close(m_Caller, animate);
+            }
+
+            // Stops the background resize, the one that Close has just started too; the closing
+            // buttons' scale coroutines are not tracked and run to completion.
+            if(m_Coroutine != null)
+            {
+                StopCoroutine(m_Coroutine);
             }
 
             Vector3  locPos = m_Arrow.worldToLocalMatrix * caller.transform.position;
@@ -108,7 +109,7 @@ namespace PELDETEC.UI
             {
                 // Background grows to one m_Size.y per row.
                 m_Coroutine = StartCoroutine(AnimateBackground(m_RectTransform.sizeDelta, (Vector3)new Vector3(m_Size.x, m_Size.y * y)));
-                StartCoroutine(AnimateOpen(m_Buttons));
+                m_OpenCoroutine = StartCoroutine(AnimateOpen(m_Buttons));
             }
             else
             {
@@ -219,6 +220,12 @@ namespace PELDETEC.UI
             if(m_Coroutine != null)
             {
                 StopCoroutine(m_Coroutine);
+            }
+
+            // The buttons' open animation stops before they shrink and are destroyed.
+            if(m_OpenCoroutine != null)
+            {
+                StopCoroutine(m_OpenCoroutine);
             }
 
             if(animate)

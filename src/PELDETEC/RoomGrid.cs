@@ -125,7 +125,8 @@ namespace PELDETEC
         public void OnLoad(string info)
         {
             // The engine makes no new component from JSON, so the saved grid is read into this one.
-            // The room list is rebuilt from its m_RegisteredRoomsSaving, leaving out rooms gone since.
+            // The room list is rebuilt from the loaded m_RegisteredRoomsSaving, leaving out rooms
+            // gone since.
             JsonUtility.FromJsonOverwrite(info, this);
 
             m_RegisteredRooms.Clear();

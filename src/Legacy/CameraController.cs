@@ -59,12 +59,12 @@ namespace Legacy
         {
             // Rotation accumulates on the target, e.g. 4 steps turn 90 degrees per call around the
             // world up axis.
-            m_TargetRotation = Quaternion.Euler(0.0f, 360.0f / (float)m_RotationSteps, 0.0f) * m_TargetRotation;
+            m_TargetRotation = Quaternion.Euler(0.0f, 360.0f / m_RotationSteps, 0.0f) * m_TargetRotation;
         }
 
         public void RotateRight()
         {
-            m_TargetRotation = Quaternion.Euler(0.0f, -360.0f / (float)m_RotationSteps, 0.0f) * m_TargetRotation;
+            m_TargetRotation = Quaternion.Euler(0.0f, -360.0f / m_RotationSteps, 0.0f) * m_TargetRotation;
         }
 
         public void SetHeight(float height)

@@ -132,7 +132,7 @@ namespace Legacy
             Room r = room.GetComponent<Room>();
             // Offsets by the room's root cell and a half-cell, so the root voxel sits under the
             // cursor rather than the object's origin.
-            pos -= (Vector3)r.m_RootPosition + new Vector3(0.5f, 0, 0.5f);
+            pos -= r.m_RootPosition + new Vector3(0.5f, 0, 0.5f);
 
             // instantiate room
             m_DraggedRoom = Instantiate(room, pos, Quaternion.identity);
@@ -219,7 +219,7 @@ namespace Legacy
                 // Snap target: floor the cursor to a cell, centre it, rotate the half-cell and
                 // root offsets with the room, and lift the room one floor plus its height so it
                 // hovers above the grid.
-                Vector3 breh = ((Vector3Int)new Vector3Int(Mathf.FloorToInt(hitPosition.x), Mathf.RoundToInt(hitPosition.y), Mathf.FloorToInt(hitPosition.z))) +
+                Vector3 breh = new Vector3Int(Mathf.FloorToInt(hitPosition.x), Mathf.RoundToInt(hitPosition.y), Mathf.FloorToInt(hitPosition.z)) +
                     new Vector3(0.5f, 0, 0.5f) + 
                     m_DraggedRoom.transform.rotation * new Vector3(-0.5f, 0, -0.5f) - 
                     m_DraggedRoom.transform.rotation * draggedRoomComponent.m_RootPosition +
@@ -391,7 +391,7 @@ namespace Legacy
             draggedRoom.transform.rotation = Quaternion.Euler(0, draggedRotation * 90, 0);
 
             // lock into place
-            placePosition = ((Vector3Int)new Vector3Int(Mathf.FloorToInt(hitPosition.x), Mathf.RoundToInt(hitPosition.y), Mathf.FloorToInt(hitPosition.z))) +
+            placePosition = new Vector3Int(Mathf.FloorToInt(hitPosition.x), Mathf.RoundToInt(hitPosition.y), Mathf.FloorToInt(hitPosition.z)) +
                     new Vector3(0.5f, 0, 0.5f) +
                     draggedRoom.transform.rotation * new Vector3(-0.5f, 0, -0.5f) -
                     draggedRoom.transform.rotation * roomComponent.m_RootPosition +

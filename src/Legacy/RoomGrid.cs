@@ -99,7 +99,7 @@ namespace Legacy
             }
 
             Quaternion turn = Quaternion.Euler(0, rotation, 0);
-            Vector3 origin = transform.position + (Vector3)ToCell(position) + new Vector3(0.5f, 0.5f, 0.5f) - turn * (Vector3)room.m_RootPosition;
+            Vector3 origin = transform.position + ToCell(position) + new Vector3(0.5f, 0.5f, 0.5f) - turn * room.m_RootPosition;
             int floors;
             m_PreviewCells = RoomCells(room, origin, turn, out floors).ToArray();
             GridMesh.CalculateHighlightGrid(ref m_PreviewMesh, new GridMesh.GridInfo(m_PreviewCells, new Color(1f, 1f, 0f)));

@@ -372,7 +372,7 @@ namespace PELDETEC
         {
             // The rotated root offset is subtracted so the template's root lands on the cursor
             // cell.
-            Vector3Int roomRoot = (rotation * (Vector3)room.m_RootPosition).RoundToInt();
+            Vector3Int roomRoot = (rotation * room.m_RootPosition).RoundToInt();
             Vector3Int position = coordinates - roomRoot;
 
             List<Vector3Int> foundPositions = new List<Vector3Int>();

@@ -57,7 +57,7 @@ namespace PELDETEC
                     // The preview floats three cells above the hit cell. It is shifted back by the
                     // rotated template root and then by the pivot correction for the current
                     // quarter turn.
-                    Vector3 targetPos = ((Vector3)(hit + Vector3Int.up * 3) - RoomGrid.MAIN.offset) - (Quaternion.Euler(0,m_DraggedRotation * 90,0) * (Vector3)draggedTemplate.m_RootPosition) + (Vector3)GetRotationOffset(m_DraggedRotation);
+                    Vector3 targetPos = ((hit + Vector3Int.up * 3) - RoomGrid.MAIN.offset) - (Quaternion.Euler(0,m_DraggedRotation * 90,0) * draggedTemplate.m_RootPosition) + GetRotationOffset(m_DraggedRotation);
                     // A snap time of 0 jumps straight to the target. Otherwise the lerp factor is
                     // deltaTime/time, which gets within about 1/e of the target after roughly one
                     // snap time.
@@ -214,7 +214,7 @@ namespace PELDETEC
             Room roomComponent = room.GetComponent<Room>();
             RoomTemplate template = roomComponent.m_Template;
             target -= RoomGrid.MAIN.offset;
-            target += (Vector3)GetRotationOffset(rotation);
+            target += GetRotationOffset(rotation);
             m_DraggedRoom = null;
             m_SwingAnchor = null;
             room.transform.rotation = Quaternion.Euler(0, 90 * rotation, 0);

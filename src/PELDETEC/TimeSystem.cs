@@ -124,7 +124,7 @@ namespace PELDETEC
             int q = day + 1;
             int Q = Essentials.MathExt.Mod(month - 2,12)+1;
 
-            int h = Essentials.MathExt.Mod((q + Mathf.FloorToInt((26 * Q - 2) / 10) + m + Mathf.FloorToInt((float)(m / 4)) + Mathf.FloorToInt((float)(j / 4)) - 2 * j), 7);
+            int h = Essentials.MathExt.Mod((q + Mathf.FloorToInt((26 * Q - 2) / 10) + m + Mathf.FloorToInt(m / 4) + Mathf.FloorToInt(j / 4) - 2 * j), 7);
 
             return (Essentials.MathExt.Mod((h - 1), 7));
         }

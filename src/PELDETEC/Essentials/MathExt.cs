@@ -10,7 +10,7 @@ namespace PELDETEC.Essentials
         /// </summary>
         public static float Tanh(float input)
         {
-            return 1f - (2f / (Mathf.Exp(2f * (float)input) + 1f));
+            return 1f - (2f / (Mathf.Exp(2f * input) + 1f));
         }
 
         /// <summary>

@@ -71,14 +71,14 @@ namespace PELDETEC.UI
             m_Caller = caller;
 
             // Rows needed, e.g. 7 templates with 3 per row give 3 rows.
-            var y = Mathf.CeilToInt((float)templates.Length / (float)m_MaxElementCount.x);
+            var y = Mathf.CeilToInt((float)templates.Length / m_MaxElementCount.x);
             var templateCounter = 0;
-            var width = (float)m_Size.x - (m_Border.x * 2) - m_ButtonPrefab.GetComponent<RectTransform>().sizeDelta.x;
+            var width = m_Size.x - (m_Border.x * 2) - m_ButtonPrefab.GetComponent<RectTransform>().sizeDelta.x;
             // Divides by columns minus one, so m_MaxElementCount.x of 1 gives a division by zero
             // step.
-            var xStep = width / ((float)m_MaxElementCount.x - 1);
-            var height = ((float)m_Size.y * (float)y) - m_Border.y;
-            var yStep = height / (float)y;
+            var xStep = width / (m_MaxElementCount.x - 1);
+            var height = ((float)m_Size.y * y) - m_Border.y;
+            var yStep = height / y;
 
             m_Buttons = new GameObject[templates.Length];
 
@@ -95,7 +95,7 @@ namespace PELDETEC.UI
                         var rt = m_Buttons[templateCounter].GetComponent<RectTransform>();
                         // Half the button size is added so the button's centre, not its corner,
                         // sits on the grid point plus border.
-                        rt.anchoredPosition3D = pos + new Vector3((rt.sizeDelta.x * 0.5f) + (float)m_Border.x, (rt.sizeDelta.y * 0.5f) + (float)m_Border.y, 0.0f);
+                        rt.anchoredPosition3D = pos + new Vector3((rt.sizeDelta.x * 0.5f) + m_Border.x, (rt.sizeDelta.y * 0.5f) + m_Border.y, 0.0f);
                         rt.localRotation = Quaternion.identity;
                         rt.localScale = Vector3.one;
                         m_Buttons[templateCounter].GetComponent<RoomTemplateSelector>().SetTemplate(templates[templateCounter]);
@@ -108,12 +108,12 @@ namespace PELDETEC.UI
             if(animate)
             {
                 // Background grows to one m_Size.y per row.
-                m_Coroutine = StartCoroutine(AnimateBackground(m_RectTransform.sizeDelta, (Vector3)new Vector3(m_Size.x, m_Size.y * y)));
+                m_Coroutine = StartCoroutine(AnimateBackground(m_RectTransform.sizeDelta, new Vector3(m_Size.x, m_Size.y * y)));
                 m_OpenCoroutine = StartCoroutine(AnimateOpen(m_Buttons));
             }
             else
             {
-                m_RectTransform.sizeDelta = (Vector3)new Vector3(m_Size.x, m_Size.y * y);
+                m_RectTransform.sizeDelta = new Vector3(m_Size.x, m_Size.y * y);
             }
         }
 

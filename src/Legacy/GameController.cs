@@ -405,11 +405,9 @@ namespace Legacy
 
             Vector3 p = Vector3.zero;
 
-            GameObject particles = null;
-
             Vector3 position = new Vector3(fallAnchor.transform.position.x, hitPosition.y + 0.25f, fallAnchor.transform.position.z);
             Audio.PlayAtPosition(m_CrashSounds.GetRandom(), position, 1, 15 * 100);
-            particles = Instantiate(m_CrashParticles, position, Quaternion.identity);
+            Instantiate(m_CrashParticles, position, Quaternion.identity);
 
             // The loop runs until the room has landed and the stretch velocity has settled.
             while (fallAnchor.transform.position.y > hitPosition.y || Mathf.Abs(stretchAcc) > 0.01f)
@@ -605,8 +603,7 @@ namespace Legacy
         private Vector3 CastToPlane(Vector3 input, float height)
         {
             Ray r = Camera.main.ScreenPointToRay(input);
-            float temp = Mathf.Abs(r.origin.y - height);
-            float l = temp / Mathf.Abs(r.direction.y);
+            float l = Mathf.Abs(r.origin.y - height) / Mathf.Abs(r.direction.y);
 
             return r.origin + r.direction * l;
         }

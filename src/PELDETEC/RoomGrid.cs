@@ -255,8 +255,6 @@ namespace PELDETEC
             int bufferID = (m_EffectArrayBufferID + 1) % m_EffectArrayBuffer.Length;
             IntArray bufferArray = m_EffectArrayBuffer[bufferID];
 
-            float startTime = Time.timeSinceLevelLoad;
-
             m_UpdateRunning = true;
 
             float t = Time.timeSinceLevelLoad;

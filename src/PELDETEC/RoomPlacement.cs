@@ -238,14 +238,13 @@ namespace PELDETEC
             float stretch = 0.4f;
             float stretchAcc = 0;
             Vector3 position, bouncePos;
-            GameObject particles = null;
 
             position = new Vector3(fallAnchor.transform.position.x, target.y + 0.25f, fallAnchor.transform.position.z);
 
             if (template.m_PlaceSounds)
                 Essentials.Audio.PlayAtPosition(template.m_PlaceSounds.GetRandom(), position, 1, 1500);
             if (template.m_PlaceParticles)
-                particles = Instantiate(template.m_PlaceParticles, position, Quaternion.identity);
+                Instantiate(template.m_PlaceParticles, position, Quaternion.identity);
 
             // The fall speeds up each frame while the room stretches, squashes and settles on
             // landing. The loop ends once it is on the target and the stretch speed is below 0.01.

@@ -131,9 +131,7 @@ namespace PELDETEC
 
         public static string GetWeekDayName(int day, int month, int year, bool shortened = false)
         {
-            int year2 = GetWeekDay(day,month,year);
-
-            return ConvertToWeekDay(year2, shortened);
+            return ConvertToWeekDay(GetWeekDay(day,month,year), shortened);
         }
 
         /// <summary>

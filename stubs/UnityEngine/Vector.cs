@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: vector types (Vector2, Vector3, Vector4, Vector2Int, Vector3Int).
+// Stand-in for the Unity engine: vector types (Vector2, Vector3, Vector2Int, Vector3Int).
 using System;
 
 namespace UnityEngine
@@ -75,19 +75,6 @@ namespace UnityEngine
         // Unity compares vectors approximately (squared distance below 1e-10).
         public static bool operator ==(Vector3 a, Vector3 b) => (a - b).sqrMagnitude < 9.99999944E-11f;
         public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
-    }
-
-    public struct Vector4
-    {
-        public float x;
-        public float y;
-        public float z;
-        public float w;
-
-        public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
-
-        public static implicit operator Vector4(Vector3 v) => new Vector4(v.x, v.y, v.z, 0f);
-        public static implicit operator Vector3(Vector4 v) => new Vector3(v.x, v.y, v.z);
     }
 
     public struct Vector2Int

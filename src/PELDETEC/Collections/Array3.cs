@@ -22,8 +22,6 @@ namespace PELDETEC.Collections
             m_YLength = y;
             m_ZLength = z;
             m_Elements = new T[x * y * z];
-
-            return;
         }
 
         public T this[int x, int y, int z]

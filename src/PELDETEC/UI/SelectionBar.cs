@@ -61,7 +61,6 @@ namespace PELDETEC.UI
                 StopCoroutine(m_Coroutine);
             }
 
-            Vector3  locPos = m_Arrow.worldToLocalMatrix * caller.transform.position;
             m_Arrow.gameObject.SetActive(true);
             Vector3 arrowPosition = m_Arrow.position;
             // Only x follows the caller; the arrow keeps its own height.

@@ -84,16 +84,16 @@ namespace Legacy
         /// <param name="color"></param>
         private void ShowMessage(Vector2 position, string text, Color color)
         {
-            GameObject t = Instantiate(m_MessagePrefab);
-            t.transform.SetParent(m_Canvas.transform);
-            t.transform.localRotation = Quaternion.identity;
-            t.transform.localScale = Vector3.one;
+            GameObject message = Instantiate(m_MessagePrefab);
+            message.transform.SetParent(m_Canvas.transform);
+            message.transform.localRotation = Quaternion.identity;
+            message.transform.localScale = Vector3.one;
 
-            RectTransform m_RectTransform = t.GetComponent<RectTransform>();
-            m_RectTransform.anchoredPosition3D = Vector3.zero;
-            m_RectTransform.anchoredPosition = position;
+            RectTransform rectTransform = message.GetComponent<RectTransform>();
+            rectTransform.anchoredPosition3D = Vector3.zero;
+            rectTransform.anchoredPosition = position;
 
-            Text coinText = t.GetComponent<Text>();
+            Text coinText = message.GetComponent<Text>();
 
             if (coinText != null)
             {
@@ -102,7 +102,7 @@ namespace Legacy
             }
             else
             {
-                MaskableGraphic g = t.GetComponent<MaskableGraphic>();
+                MaskableGraphic g = message.GetComponent<MaskableGraphic>();
                 g.color = color;
             }
         }
@@ -219,14 +219,14 @@ namespace Legacy
                 // Snap target: floor the cursor to a cell, centre it, rotate the half-cell and
                 // root offsets with the room, and lift the room one floor plus its height so it
                 // hovers above the grid.
-                Vector3 breh = new Vector3Int(Mathf.FloorToInt(hitPosition.x), Mathf.RoundToInt(hitPosition.y), Mathf.FloorToInt(hitPosition.z)) +
+                Vector3 snapTarget = new Vector3Int(Mathf.FloorToInt(hitPosition.x), Mathf.RoundToInt(hitPosition.y), Mathf.FloorToInt(hitPosition.z)) +
                     new Vector3(0.5f, 0, 0.5f) + 
                     m_DraggedRoom.transform.rotation * new Vector3(-0.5f, 0, -0.5f) - 
                     m_DraggedRoom.transform.rotation * draggedRoomComponent.m_RootPosition +
                     new Vector3(0, 1 + draggedRoomComponent.m_VoxelGrid.GetLength(1), 0);
 
                 m_DraggedRoom.transform.position = Vector3.Lerp(m_DraggedRoom.transform.position, 
-                    breh, 
+                    snapTarget, 
                     m_GridSnapTime == 0 ? 1 : Time.deltaTime / m_GridSnapTime);
 
                 m_DraggedRoom.transform.rotation = Quaternion.Slerp(m_DraggedRoom.transform.rotation, Quaternion.Euler(0, m_DraggedRotation * 90, 0), m_RotateTime == 0 ? 1 : Time.deltaTime / m_RotateTime);
@@ -264,7 +264,7 @@ namespace Legacy
                         }
 
                         // Start drop process
-                        StartCoroutine(PlaceRoom(breh, hitPosition, draggedRoomComponent, m_DraggedRoom, m_SwingAnchor, m_DraggedRotation));
+                        StartCoroutine(PlaceRoom(snapTarget, hitPosition, draggedRoomComponent, m_DraggedRoom, m_SwingAnchor, m_DraggedRotation));
                     } else
                     {
                         m_PressBuffer = true;
@@ -291,15 +291,15 @@ namespace Legacy
             } else
             {
                 Ray r = Camera.main.ScreenPointToRay(Input.mousePosition);
-                Vector3Int o = new Vector3Int();
+                Vector3Int hit = new Vector3Int();
 
                 // Open detail view
                 if (Input.GetMouseButtonDown(0))
                 {
-                    if (m_Grid.Raycast(r, ref o))
+                    if (m_Grid.Raycast(r, ref hit))
                     {
                         // open detail view
-                        m_SelectedRoom = m_Grid.m_RoomArray[o.x, o.y, o.z];
+                        m_SelectedRoom = m_Grid.m_RoomArray[hit.x, hit.y, hit.z];
                         m_DetailView.gameObject.SetActive(true);
                         m_DetailView.UpdateView(m_SelectedRoom);
                     } else
@@ -314,9 +314,9 @@ namespace Legacy
                 // Demolish room
                 if (Input.GetMouseButtonDown(1))
                 {
-                    if (m_Grid.Raycast(r, ref o))
+                    if (m_Grid.Raycast(r, ref hit))
                     {
-                        m_Grid.Demolish(m_Grid.m_RoomArray[o.x, o.y, o.z]);
+                        m_Grid.Demolish(m_Grid.m_RoomArray[hit.x, hit.y, hit.z]);
                     }
 
                     if (!InsideUIRect(Input.mousePosition, m_DetailView.GetComponent<RectTransform>()))

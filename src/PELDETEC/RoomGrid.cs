@@ -219,14 +219,14 @@ namespace PELDETEC
             {
                 for (int y = 0; y < m_Size.z * 2; y++)
                 {
-                    bool cost = false;
+                    bool supported = false;
                     // Checks every level down to 0, so support from any lower floor counts.
                     for (int z = floor; z >= 0; z--)
                     {
                         if (m_RoomArray[x, z, y] != null && m_RoomArray[x, z, y].m_Template.m_Matter.m_GivesSupport)
-                        { cost = true; }
+                        { supported = true; }
                     }
-                    if (cost) { m_GroundTexture.SetPixel(x, y, Color.white); }
+                    if (supported) { m_GroundTexture.SetPixel(x, y, Color.white); }
                     else { m_GroundTexture.SetPixel(x, y, Color.clear); }
                 }
             }
@@ -394,10 +394,10 @@ namespace PELDETEC
             int[] floorDiff = new int[foundPositions.Count];
             for (int i = 0; i < foundPositions.Count; i++)
             {
-                var position0 = foundPositions[i];
+                var voxel = foundPositions[i];
                 // A voxel outside the grid is ruled out like a blocked one; the bounds check after
                 // the drop still refuses a shape that stays outside.
-                if (!m_RoomArray.IsInBounds(position0))
+                if (!m_RoomArray.IsInBounds(voxel))
                 {
                     floorDiff[i] = int.MinValue;
                     continue;
@@ -405,9 +405,9 @@ namespace PELDETEC
                 // Scans down the column. floorDiff becomes the height just above the first
                 // occupied cell found. It stays 0 if the column is empty, and 0 counts as
                 // unsupported.
-                for (int y = position0.y; y > 0; y--)
+                for (int y = voxel.y; y > 0; y--)
                 {
-                    if (m_RoomArray[position0.x, y - 1, position0.z] != null)
+                    if (m_RoomArray[voxel.x, y - 1, voxel.z] != null)
                     {
                         floorDiff[i] = y;
                         break;
@@ -415,7 +415,7 @@ namespace PELDETEC
                 }
                 // If the resting cell is itself occupied, the voxel is ruled out with int.MinValue
                 // so it can never be picked as the maximum.
-                if (m_RoomArray[position0.x, floorDiff[i], position0.z] != null)
+                if (m_RoomArray[voxel.x, floorDiff[i], voxel.z] != null)
                 {
                     floorDiff[i] = int.MinValue;
                 }
@@ -423,32 +423,32 @@ namespace PELDETEC
 
             // The supported voxel with the smallest fall limits how far the shape can fall. Example:
             // a voxel at y=5 above a room at y=2 rests at 3, so diff = 2 and every voxel moves down 2.
-            int maxIndex = floorDiff.IndexOfMax();
+            int restIndex = floorDiff.IndexOfMax();
             for (int i = 0; i < floorDiff.Length; i++)
             {
-                if (floorDiff[i] > 0 && foundPositions[i].y - floorDiff[i] < foundPositions[maxIndex].y - floorDiff[maxIndex])
-                    maxIndex = i;
+                if (floorDiff[i] > 0 && foundPositions[i].y - floorDiff[i] < foundPositions[restIndex].y - floorDiff[restIndex])
+                    restIndex = i;
             }
-            if (floorDiff[maxIndex] <= 0)
+            if (floorDiff[restIndex] <= 0)
             {
                 validPositions = null;
                 return false;
             }
 
-            int diff = foundPositions[maxIndex].y - floorDiff[maxIndex];
+            int diff = foundPositions[restIndex].y - floorDiff[restIndex];
 
             for (int i = 0; i < foundPositions.Count; i++)
             {
-                var position0 = foundPositions[i];
-                position0.y -= diff;
-                foundPositions[i] = position0;
+                var voxel = foundPositions[i];
+                voxel.y -= diff;
+                foundPositions[i] = voxel;
                 if (!m_RoomArray.IsInBounds(foundPositions[i]))
                 {
                     validPositions = null;
                     return false;
                 }
 
-                if (m_RoomArray[position0.x, position0.y, position0.z] != null)
+                if (m_RoomArray[voxel.x, voxel.y, voxel.z] != null)
                 {
                     validPositions = null;
                     return false;
@@ -460,9 +460,9 @@ namespace PELDETEC
             floors = 0;
             // Adds the absolute height of each template layer. Example: root y=3 with 2 layers
             // gives 3 + 4 = 7.
-            for (int x = 0; x < room.m_VoxelGrid.GetLength(1); x++)
+            for (int y = 0; y < room.m_VoxelGrid.GetLength(1); y++)
             {
-                floors += validRoot.y + x;
+                floors += validRoot.y + y;
             }
             return true;
         }
@@ -499,18 +499,18 @@ namespace PELDETEC
 
             for (int i = 0; i < positions.Length; i++)
             {
-                bool valid0 = false;
+                bool supported = false;
                 // A position counts as supported if any room exists anywhere below it in its
                 // column, not only directly beneath it.
                 for (int y = positions[i].y; y > 0; y--)
                 {
                     if (m_RoomArray[positions[i].x, y - 1, positions[i].z] != null)
                     {
-                        valid0 = true;
+                        supported = true;
                     }
                 }
 
-                if (valid0)
+                if (supported)
                 {
                     valid.Add(positions[i]);
                     // The snapped copies project each cell onto the active floor to show the

@@ -133,7 +133,7 @@ namespace PELDETEC
                 }
                 // The cost is the template cost plus a charge per floor. For example, a cost of 20
                 // with 3 levels at 1 per floor gives 23.
-                int cost = CalucateCost(draggedTemplate, levels);
+                int cost = CalculateCost(draggedTemplate, levels);
                 if (MoneySystem.Has(cost))
                 {
                     MoneySystem.Add(-cost);
@@ -193,7 +193,7 @@ namespace PELDETEC
             return Vector3Int.zero;
         }
 
-        private int CalucateCost( RoomTemplate room, int floors )
+        private int CalculateCost( RoomTemplate room, int floors )
         {
             return room.m_Cost + m_CostPerFloor * floors;
         }

@@ -116,15 +116,15 @@ namespace PELDETEC
         public static int GetWeekDay(int day, int month, int year)
         {
             //https://de.wikipedia.org/wiki/Zellersche_Kongruenz
-            int adjustedMonth = month <= 1 ? 1 : 0;
-            int adjustedYear = year - adjustedMonth;
+            int yearShift = month <= 1 ? 1 : 0;
+            int adjustedYear = year - yearShift;
             // The split into century and year of century expects a four-digit year.
-            int m = int.Parse((adjustedYear+string.Empty).Substring(2, 2));
+            int k = int.Parse((adjustedYear+string.Empty).Substring(2, 2));
             int j = int.Parse((adjustedYear+string.Empty).Substring(0, 2));
             int q = day + 1;
-            int Q = Essentials.MathExt.Mod(month - 2,12)+1;
+            int m = Essentials.MathExt.Mod(month - 2,12)+1;
 
-            int h = Essentials.MathExt.Mod((q + Mathf.FloorToInt((26 * Q - 2) / 10) + m + Mathf.FloorToInt(m / 4) + Mathf.FloorToInt(j / 4) - 2 * j), 7);
+            int h = Essentials.MathExt.Mod((q + Mathf.FloorToInt((26 * m - 2) / 10) + k + Mathf.FloorToInt(k / 4) + Mathf.FloorToInt(j / 4) - 2 * j), 7);
 
             return (Essentials.MathExt.Mod((h - 1), 7));
         }

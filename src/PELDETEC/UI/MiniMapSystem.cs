@@ -49,15 +49,15 @@ namespace PELDETEC.UI
             m_FloorPacks = new FloorPack[packAmount];
             for(int p = 0 ; p < m_FloorPacks.Length ; ++p)
             {
-                GameObject _go = Instantiate(m_FloorPackPrefab);
-                _go.transform.SetParent(transform);
-                _go.transform.localScale = Vector3.one;
-                _go.transform.localRotation = Quaternion.identity;
+                GameObject packObject = Instantiate(m_FloorPackPrefab);
+                packObject.transform.SetParent(transform);
+                packObject.transform.localScale = Vector3.one;
+                packObject.transform.localRotation = Quaternion.identity;
 
-                m_FloorPacks[p] = _go.GetComponent<FloorPack>();
+                m_FloorPacks[p] = packObject.GetComponent<FloorPack>();
                 m_FloorPacks[p].m_RectTransform.anchoredPosition3D = new Vector3(0.0f, 0.0f, 0.0f);
                 // Packs alternate colors so neighbours stay distinguishable.
-                _go.GetComponent<MaskableGraphic>().color = p % 2 == 0 ? m_ColorEven : m_ColorOdd;
+                packObject.GetComponent<MaskableGraphic>().color = p % 2 == 0 ? m_ColorEven : m_ColorOdd;
                 m_FloorPacks[p].m_PackID = p;
                 m_FloorPacks[p].m_MiniMap = this;
 
@@ -65,16 +65,16 @@ namespace PELDETEC.UI
 
                 for(int i = 0 ; i < m_FloorPacks[p].m_Floors.Length ; ++i)
                 {
-                    GameObject _go2 = Instantiate(m_FloorPrefab);
-                    _go2.transform.SetParent(_go.transform);
-                    _go2.transform.localScale = Vector3.one;
-                    _go2.transform.localRotation = Quaternion.identity;
+                    GameObject floorObject = Instantiate(m_FloorPrefab);
+                    floorObject.transform.SetParent(packObject.transform);
+                    floorObject.transform.localScale = Vector3.one;
+                    floorObject.transform.localRotation = Quaternion.identity;
 
-                    m_FloorPacks[p].m_Floors[i] = _go2.GetComponent<Floor>();
+                    m_FloorPacks[p].m_Floors[i] = floorObject.GetComponent<Floor>();
                     m_FloorPacks[p].m_Floors[i].m_RectTransform.anchoredPosition3D = new Vector3(0.0f, 0.0f, 0.0f);
                     // Offsetting by the pack index keeps floor stripes alternating across pack
                     // boundaries too.
-                    _go2.GetComponent<MaskableGraphic>().color = (p + i) % 2 == 0 ? m_ColorEven : m_ColorOdd;
+                    floorObject.GetComponent<MaskableGraphic>().color = (p + i) % 2 == 0 ? m_ColorEven : m_ColorOdd;
                     // Floor index across the whole grid, e.g. pack 2, slot 3 with pack size 10
                     // gives 23.
                     m_FloorPacks[p].m_Floors[i].m_PackID = (p * m_PackSize) + i;

@@ -22,7 +22,7 @@ namespace PELDETEC.UI
 
 
         //=== Click Methods ===//
-        public void SetTemplate(RoomTemplate tempalte)
+        public void SetTemplate(RoomTemplate template)
         {
             // Fetched lazily because this can be called right after instantiation, before any
             // Awake or Start ordering is guaranteed.
@@ -31,21 +31,21 @@ namespace PELDETEC.UI
                 m_Shadow = GetComponent<MaskableGraphic>();
             }
 
-            m_Template = tempalte;
+            m_Template = template;
 
             // Without an icon the image is made transparent rather than disabled, so layout stays
             // unchanged.
-            if(tempalte.m_Icon)
+            if(template.m_Icon)
             {
-                m_Icon.texture = tempalte.m_Icon;
+                m_Icon.texture = template.m_Icon;
                 m_Icon.color = Color.white;
             }
             else
             {
                 m_Icon.color = Color.clear;
             }
-            m_Overlay.color = tempalte.m_ButtonColor;
-            m_Shadow.color = tempalte.m_ButtonShadowColor;
+            m_Overlay.color = template.m_ButtonColor;
+            m_Shadow.color = template.m_ButtonShadowColor;
         }
 
 

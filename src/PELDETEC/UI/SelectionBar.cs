@@ -70,18 +70,18 @@ namespace PELDETEC.UI
             m_Caller = caller;
 
             // Rows needed, e.g. 7 templates with 3 per row give 3 rows.
-            var y = Mathf.CeilToInt((float)templates.Length / m_MaxElementCount.x);
+            var rows = Mathf.CeilToInt((float)templates.Length / m_MaxElementCount.x);
             var templateCounter = 0;
             var width = m_Size.x - (m_Border.x * 2) - m_ButtonPrefab.GetComponent<RectTransform>().sizeDelta.x;
             // Divides by columns minus one, so m_MaxElementCount.x of 1 gives a division by zero
             // step.
             var xStep = width / (m_MaxElementCount.x - 1);
-            var height = ((float)m_Size.y * y) - m_Border.y;
-            var yStep = height / y;
+            var height = ((float)m_Size.y * rows) - m_Border.y;
+            var yStep = height / rows;
 
             m_Buttons = new GameObject[templates.Length];
 
-            for(int j = 0 ; j < y ; ++j)
+            for(int j = 0 ; j < rows ; ++j)
             {
                 for(int i = 0 ; i < m_MaxElementCount.x ; ++i)
                 {
@@ -107,12 +107,12 @@ namespace PELDETEC.UI
             if(animate)
             {
                 // Background grows to one m_Size.y per row.
-                m_Coroutine = StartCoroutine(AnimateBackground(m_RectTransform.sizeDelta, new Vector3(m_Size.x, m_Size.y * y)));
+                m_Coroutine = StartCoroutine(AnimateBackground(m_RectTransform.sizeDelta, new Vector3(m_Size.x, m_Size.y * rows)));
                 m_OpenCoroutine = StartCoroutine(AnimateOpen(m_Buttons));
             }
             else
             {
-                m_RectTransform.sizeDelta = new Vector3(m_Size.x, m_Size.y * y);
+                m_RectTransform.sizeDelta = new Vector3(m_Size.x, m_Size.y * rows);
             }
         }
 
@@ -185,10 +185,10 @@ namespace PELDETEC.UI
         IEnumerator AnimateClose(GameObject[] buttons)
         {
             m_Arrow.gameObject.SetActive(false);
-            var allOpen = false;
+            var allClosed = false;
             var t = 0.0f;
             
-            while(!allOpen)
+            while(!allClosed)
             {
                 for(int i = 0 ; i < buttons.Length ; ++i)
                 {
@@ -197,7 +197,7 @@ namespace PELDETEC.UI
 
                     if(i == (buttons.Length -1) && value >= 1.0f)
                     {
-                        allOpen = true;
+                        allClosed = true;
                     }
                 }
 

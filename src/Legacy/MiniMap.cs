@@ -102,7 +102,7 @@ namespace Legacy
         [HideInInspector] public Floor[] m_Floors;
         [HideInInspector] public RectTransform m_RectTransform;
 
-        public Vector2 m_Border = new Vector2(0f, 0f);
+        public Vector2 m_Border = Vector2.zero;
         public float m_FoldSpeed = 5f;
 
 

@@ -50,7 +50,7 @@ namespace Legacy
                 this.m_FloorPacks[i] = pack_gameObject.GetComponent<FloorPack>();
                 // Pack positions are reset here and set properly by AlignAnchors once all packs
                 // exist.
-                this.m_FloorPacks[i].m_RectTransform.anchoredPosition3D = new Vector3(0f, 0f, 0f);
+                this.m_FloorPacks[i].m_RectTransform.anchoredPosition3D = Vector3.zero;
                 this.m_FloorPacks[i].m_PackID = i;
                 this.m_FloorPacks[i].m_MiniMap = this;
                 this.m_FloorPacks[i].m_Floors = new Floor[this.m_PackSize];
@@ -62,7 +62,7 @@ namespace Legacy
                     floor_gameObject.transform.localScale = Vector3.one;
                     floor_gameObject.transform.localRotation = Quaternion.identity;
                     this.m_FloorPacks[i].m_Floors[j] = floor_gameObject.GetComponent<Floor>();
-                    this.m_FloorPacks[i].m_Floors[j].m_RectTransform.anchoredPosition3D = new Vector3(0f, 0f, 0f);
+                    this.m_FloorPacks[i].m_Floors[j].m_RectTransform.anchoredPosition3D = Vector3.zero;
                     // Absolute floor number: pack 1, slot 3 with size 10 is floor 13.
                     this.m_FloorPacks[i].m_Floors[j].m_PackID = i * this.m_PackSize + j;
                     this.m_FloorPacks[i].m_Floors[j].m_MiniMap = this;

@@ -71,7 +71,7 @@ namespace Legacy
                         }
                     }
                 }
-                GridMesh.CalculateHighlightGrid(ref m_EffectMesh, new GridMesh.GridInfo(cells.ToArray(), new Color(0f, 1f, 0f)));
+                GridMesh.CalculateHighlightGrid(ref m_EffectMesh, new GridMesh.GridInfo(cells.ToArray(), Color.green));
                 Graphics.DrawMesh(m_EffectMesh, transform.position, Quaternion.identity, m_HighlightMaterial, 0);
             }
         }

@@ -525,9 +525,9 @@ namespace PELDETEC
             }
 
             GridMesh.CalculateHighlightGrid(ref m_PlacementGrid, new GridMesh.GridInfo(valid.ToArray(), new Color(1f, 1f, 0f)),
-                                                                 new GridMesh.GridInfo(invalid.ToArray(), new Color(0f, 1f, 0f)),
-                                                                 new GridMesh.GridInfo(validSnapped.ToArray(), new Color(1f, 0f, 1f)),
-                                                                 new GridMesh.GridInfo(invalidSnapped.ToArray(), new Color(0f, 0f, 1f)));
+                                                                 new GridMesh.GridInfo(invalid.ToArray(), Color.green),
+                                                                 new GridMesh.GridInfo(validSnapped.ToArray(), Color.magenta),
+                                                                 new GridMesh.GridInfo(invalidSnapped.ToArray(), Color.blue));
             Graphics.DrawMesh(m_PlacementGrid, -offset, Quaternion.identity, m_PlacementMaterial, 0);
         }
         #endregion

@@ -31,7 +31,7 @@ namespace PELDETEC.UI
         private Button m_Button;
         private Coroutine m_ActiveCoroutine;
 
-        public Vector2 m_Border = new Vector2(0,0);
+        public Vector2 m_Border = Vector2.zero;
         public float m_FoldSpeed = 5f;
 
         private void Awake()

@@ -55,7 +55,7 @@ namespace PELDETEC.UI
                 packObject.transform.localRotation = Quaternion.identity;
 
                 m_FloorPacks[p] = packObject.GetComponent<FloorPack>();
-                m_FloorPacks[p].m_RectTransform.anchoredPosition3D = new Vector3(0.0f, 0.0f, 0.0f);
+                m_FloorPacks[p].m_RectTransform.anchoredPosition3D = Vector3.zero;
                 // Packs alternate colors so neighbours stay distinguishable.
                 packObject.GetComponent<MaskableGraphic>().color = p % 2 == 0 ? m_ColorEven : m_ColorOdd;
                 m_FloorPacks[p].m_PackID = p;
@@ -71,7 +71,7 @@ namespace PELDETEC.UI
                     floorObject.transform.localRotation = Quaternion.identity;
 
                     m_FloorPacks[p].m_Floors[i] = floorObject.GetComponent<Floor>();
-                    m_FloorPacks[p].m_Floors[i].m_RectTransform.anchoredPosition3D = new Vector3(0.0f, 0.0f, 0.0f);
+                    m_FloorPacks[p].m_Floors[i].m_RectTransform.anchoredPosition3D = Vector3.zero;
                     // Offsetting by the pack index keeps floor stripes alternating across pack
                     // boundaries too.
                     floorObject.GetComponent<MaskableGraphic>().color = (p + i) % 2 == 0 ? m_ColorEven : m_ColorOdd;

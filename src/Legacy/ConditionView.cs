@@ -101,7 +101,7 @@ namespace Legacy
             {
                 // Unmet optional requirements show +0 as 0€, with no sign.
                 int val = (effect.IsFullfilled() ? 1 : 0) * effect.m_ExtraIncome;
-                m_Mod.text = "" + (val > 0 ? "+" : string.Empty) + val + "€";
+                m_Mod.text = (val > 0 ? "+" : string.Empty) + val + "€";
             }
             else
             {
